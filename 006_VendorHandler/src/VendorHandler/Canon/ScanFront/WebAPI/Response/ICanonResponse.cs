@@ -1,0 +1,7 @@
+namespace VendorHandler.Canon.ScanFront.WebAPI.Response
+{
+    interface ICanonResponse
+    {
+        ErrorCode Result { get; set; }
+    }
+}
