@@ -1,4 +1,4 @@
-using MeltaVex.Configs;
+using MeltaVex.Config;
 using MeltaVex.Domain;
 using MeltaVex.Maps;
 using log4net;

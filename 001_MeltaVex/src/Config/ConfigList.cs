@@ -1,7 +1,6 @@
 using MeltaVex.Domain;
-using MeltaVex.NHelper;
 using log4net;
-using Model = MeltaVex.Domain.Model<MeltaVex.Domain.AdConfig>;
+using Model = MeltaVex.Model<MeltaVex.Domain.AdConfig>;
 using System;
 using System.Collections.Generic;
 using System.Linq;

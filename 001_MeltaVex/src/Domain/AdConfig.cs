@@ -1,4 +1,3 @@
-using MeltaVex.Database;
 using log4net;
 
 namespace MeltaVex.Domain

@@ -124,7 +124,7 @@ namespace MeltaVex.Domain
 			if (retries <= 0)
 			{
 				log.Debug(string.Format("Unable to ping {0}", ToString()));
-				AdError.CreatePersistentError((short)AdErrorType.OFFLINE_DEVICE, Id);
+				AdError.CreatePersistentError((short)ERROR_TYPE.PING, Id);
 				return false;
 			}
 
@@ -136,7 +136,7 @@ namespace MeltaVex.Domain
 
 				if (reply.Status == IPStatus.Success)
 				{
-					AdError.Deactivate((short)AdErrorType.OFFLINE_DEVICE, Id);
+					AdError.Deactivate((short)ERROR_TYPE.PING, Id);
 					return true;
 				}
 				else

@@ -206,7 +206,7 @@ namespace MeltaVex.Domain
                     {
                         switch (kv2.Key)
                         {
-                            case (int)NotificationType.TypeSupply:
+                            case (int)SupplyParamType.Supply:
                                 str += "<h3>" + Text.Messages.Supplies + "</h3>";
                                 str += "<table style=\"border: 1px solid black; border-collapse: collapse; text-align: center;\">";
                                 str += "<tr><td style=\"border: 1px solid black;\">" + Text.Messages.Name + "</td><td style=\"border: 1px solid black;\">" + Text.Messages.Value + " (%)</td><td style=\"border: 1px solid black;\">" + Text.Messages.Level + " (%)</td><td style=\"border: 1px solid black;\">" + Text.Messages.LastValue + " (%)</td></tr>";
@@ -221,7 +221,7 @@ namespace MeltaVex.Domain
                                 }
                                 str += "</table>";
                                 break;
-                            case (int)NotificationType.TypeInstallation:
+                            case (int)SupplyParamType.Tray:
                                 str += "<h3>" + Text.Messages.Trays + "</h3>";
                                 str += "<table style=\"border: 1px solid black; border-collapse: collapse; text-align: center;\">";
                                 str += "<tr><td style=\"border: 1px solid black;\">" + Text.Messages.Name + "</td><td style=\"border: 1px solid black;\">" + Text.Messages.Value + " (%)</td></tr>";
@@ -234,7 +234,7 @@ namespace MeltaVex.Domain
                                 }
                                 str += "</table>";
                                 break;
-                            case (int)NotificationType.TypeError:
+                            case (int)SupplyParamType.Errors:
                                 str += "<h3>" + Text.Messages.Errors + "</h3>";
                                 str += "<table style=\"border: 1px solid black; border-collapse: collapse; text-align: center;\">";
                                 str += "<tr><td style=\"border: 1px solid black;text-align: left;\">" + Text.Messages.Name + "</td></tr>";

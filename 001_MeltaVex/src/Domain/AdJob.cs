@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using MeltaVex.Database;
 using MeltaVex.Utils;
 using Newtonsoft.Json;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MeltaVex.Database;
 using NHibernate;
 
 namespace MeltaVex.Domain

@@ -17,6 +17,11 @@ namespace MeltaVex.Domain {
 		/// <summary>
 		/// Mazání při odhlášení uživatele.
 		/// </summary>
-		LOGOUT = 2
+		LOGOUT = 2,
+
+		/// <summary>
+		/// Mazání při přihlášení i odhlášení.
+		/// </summary>
+		ALL = 3
 	}
 }

@@ -413,7 +413,7 @@ namespace MeltaVex.Domain
             if (Convert.ToInt32(A[6]) > 0)
                 result = (int)JobColor.Color;
             else if (Convert.ToInt32(A[5]) > 0)
-                result = (int)JobColor.BlackAndWhite;
+                result = (int)JobColor.Grayscale;
 
             return result;
         }

@@ -135,13 +135,13 @@ namespace MeltaVex.Mail
 
                 // A successful send clears any active ErrorEmail error. A failure creates or
                 // refreshes it.
-                AdError.Deactivate((int)ErrorType.ErrorEmail, 0);
+                AdError.Deactivate((int)ERROR_TYPE.MAIL_SERVICE, 0);
                 return true;
             }
             catch (System.Exception ex)
             {
                 log.Error(ex);
-                AdError.CreatePersistentError((int)ErrorType.ErrorEmail, 0, ex.Message);
+                AdError.CreatePersistentError((int)ERROR_TYPE.MAIL_SERVICE, 0, ex.Message);
                 this.lastError = ex.Message;
                 return false;
             }

@@ -130,13 +130,13 @@ namespace MeltaVex.Mail
 
                 // Aggregate needs at least one element, which the Count check above guarantees.
                 log.Info("E-mail has been successfully sent to " + address.Aggregate((i, j) => i + "," + j));
-                AdError.Deactivate((int)ErrorType.ErrorEmail, 0);
+                AdError.Deactivate((int)ERROR_TYPE.MAIL_SERVICE, 0);
                 return true;
             }
             catch (System.Exception ex)
             {
                 log.Error(ex);
-                AdError.CreatePersistentError((int)ErrorType.ErrorEmail, 0, ex.Message);
+                AdError.CreatePersistentError((int)ERROR_TYPE.MAIL_SERVICE, 0, ex.Message);
                 this.lastError = ex.Message;
             }
 
