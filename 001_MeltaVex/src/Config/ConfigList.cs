@@ -1862,9 +1862,10 @@ namespace MeltaVex.Config
                     // into the Names that are still stored.
                     Model.Delete(conflist);
 
-                    // The shared catalogue instances are passed to Create, so the inserted
-                    // defaults come from the same objects that CheckAndUpdate compares against.
-                    Model.Create(_mainList);
+                    // Copies of the catalogue entries with Id 0 are passed to Create, so they are
+                    // inserted as new rows; the shared instances may carry the Ids (and sessions)
+                    // of rows created earlier, which Create would only try to update.
+                    Model.Create(_mainList.Select(x => { var c = new AdConfig(); Model.CopyProperties(x, c); c.Id = 0; return c; }).ToList());
                 }
                 catch(Exception e)
                 {

@@ -30,6 +30,68 @@ namespace FREngine
 	}
 
 	/// <summary>
+	/// The interfaces below are declared the same way, again with only the members this service
+	/// calls; their methods take the table slots in declaration order.
+	/// </summary>
+	[System.Runtime.InteropServices.ComImport()]
+	[System.Runtime.InteropServices.Guid("12001101-0000-1056-976E-008048D53AE3")]
+	[System.Runtime.InteropServices.TypeIdentifier]
+	public interface FRDocument
+	{
+		void AddImageFile([System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string ImageFileName, [System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] object PrepareMode, [System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] object PageIndices);
+
+		void Process([System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] DocumentProcessingParams ProcessingParams);
+
+		void Export([System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string FileName, FileExportFormatEnum ExportFormat, [System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] object ExportParams);
+
+		void Close();
+	}
+
+	[System.Runtime.InteropServices.ComImport()]
+	[System.Runtime.InteropServices.Guid("12001102-0000-1056-976E-008048D53AE3")]
+	[System.Runtime.InteropServices.TypeIdentifier]
+	public interface DocumentProcessingParams
+	{
+		PageProcessingParams PageProcessingParams { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] get; }
+	}
+
+	[System.Runtime.InteropServices.ComImport()]
+	[System.Runtime.InteropServices.Guid("12001103-0000-1056-976E-008048D53AE3")]
+	[System.Runtime.InteropServices.TypeIdentifier]
+	public interface PageProcessingParams
+	{
+		RecognizerParams RecognizerParams { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] get; }
+	}
+
+	[System.Runtime.InteropServices.ComImport()]
+	[System.Runtime.InteropServices.Guid("12001104-0000-1056-976E-008048D53AE3")]
+	[System.Runtime.InteropServices.TypeIdentifier]
+	public interface RecognizerParams
+	{
+		void SetPredefinedTextLanguage([System.Runtime.InteropServices.In, System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string LanguageName);
+
+		ThreeStatePropertyValueEnum LanguageDetectionMode { get; set; }
+	}
+
+	[System.Runtime.InteropServices.ComImport()]
+	[System.Runtime.InteropServices.Guid("12001105-0000-1056-976E-008048D53AE3")]
+	[System.Runtime.InteropServices.TypeIdentifier]
+	public interface PDFExportParams
+	{
+		PDFFeatures PDFFeatures { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Interface)] get; }
+
+		PDFMRCModeEnum MRCMode { get; set; }
+	}
+
+	[System.Runtime.InteropServices.ComImport()]
+	[System.Runtime.InteropServices.Guid("12001106-0000-1056-976E-008048D53AE3")]
+	[System.Runtime.InteropServices.TypeIdentifier]
+	public interface PDFFeatures
+	{
+		PDFVersionEnum PDFVersion { get; set; }
+	}
+
+	/// <summary>
 	/// The numeric values are what the engine receives, so they must stay equal to the type
 	/// library's values and not be renumbered.
 	/// </summary>

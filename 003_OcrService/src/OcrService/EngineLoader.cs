@@ -49,12 +49,15 @@ namespace OcrService
                 dllCanUnloadNow = (DllCanUnloadNow)Marshal.GetDelegateForFunctionPointer(entryPoint3, typeof(DllCanUnloadNow));
 
                 // The empty data and temp folder strings and the false shared-cores flag are
-                // passed as is; on success the engine reference is written through the ref
-                // argument.
-                int hr = initializeEngine(customerProjectId, licensePath, licensePassword, "", "", false, ref this.engine);
+                // passed as is; on success the engine's interface pointer is written through the
+                // ref argument and wrapped here (a ref IEngine comes back null under Mono).
+                IntPtr enginePtr = IntPtr.Zero;
+                int hr = initializeEngine(customerProjectId, licensePath, licensePassword, "", "", false, ref enginePtr);
                 // A failing HRESULT becomes an exception here, so the catch below unloads the
                 // module.
                 Marshal.ThrowExceptionForHR(hr);
+                this.engine = (IEngine)Marshal.GetObjectForIUnknown(enginePtr);
+                Marshal.Release(enginePtr);
             }
             catch (Exception)
             {
@@ -141,7 +144,7 @@ namespace OcrService
         
         //! Initialize engine function
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        private delegate int InitializeEngine(string customerProjectId, string licensePath, string licensePassword, string dataFolder, string tempFolder, bool isSharedCPUCoresMode, ref FREngine.IEngine engine);
+        private delegate int InitializeEngine(string customerProjectId, string licensePath, string licensePassword, string dataFolder, string tempFolder, bool isSharedCPUCoresMode, ref IntPtr engine);
 
         //! Deinitialize engine function
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]

@@ -105,8 +105,8 @@ namespace OcrService
         {
             try
             {
-                // Sometimes watcher gets subdir, we need to trim it off:
-                string jobId = e.Name.Split('\\')[0];
+                // Watcher gives the subdir too (17\output.pdf on Windows, 17/output.pdf on Linux), we need to trim it off:
+                string jobId = e.Name.Split('\\', '/')[0];
 
 
                 // For example, jobs\ocr\17\output.pdf gives jobs\ocr\17\output_ocr.pdf beside the

@@ -2,6 +2,9 @@ using AppReg.models;
 using log4net;
 using System;
 using VendorHandler.Epson.EpsonOpenPlatform;
+using OpenPlatform = VendorHandler.Epson.EpsonOpenPlatform.OpenPlatform;
+using AccessControl = VendorHandler.Epson.EpsonOpenPlatform.AccessControl;
+using Service = VendorHandler.Epson.EpsonOpenPlatform.Service;
 
 namespace AppReg.service.vendor
 {

@@ -248,12 +248,12 @@ namespace AppReg.service.vendor
             var path = "security_cert_ca_info.html?certID=";
             while (true)
             {
-                var response = client.Get(new RestRequest($"{path}{n}"));
-                if (!response.IsSuccessful)
+                var certResponse = client.Get(new RestRequest($"{path}{n}"));
+                if (!certResponse.IsSuccessful)
                     break;
 
                 var doc = new HtmlDocument();
-                doc.LoadHtml(response.Content);
+                doc.LoadHtml(certResponse.Content);
 
                 var errMsg = doc.DocumentNode.SelectSingleNode(@"//p[@id='err_msg']")?.GetDirectInnerText();
                 if (!string.IsNullOrEmpty(errMsg) && !string.IsNullOrEmpty(errMsg.Trim()))

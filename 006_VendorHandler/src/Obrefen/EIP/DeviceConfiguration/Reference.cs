@@ -24,6 +24,26 @@ namespace Obrefen.EIP.DeviceConfiguration {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
     public delegate void GetWorkflowManagementStateCompletedEventHandler(object sender, GetWorkflowManagementStateCompletedEventArgs e);
+    
+    /// <remarks/>
+    public partial class GetAddressBookCompletedEventArgs : System.EventArgs {
+    }
+    
+    /// <remarks/>
+    public partial class GetDeviceCapabilitiesCompletedEventArgs : System.EventArgs {
+    }
+    
+    /// <remarks/>
+    public partial class GetDeviceInformationCompletedEventArgs : System.EventArgs {
+    }
+    
+    /// <remarks/>
+    public partial class GetInterfaceVersionCompletedEventArgs : System.EventArgs {
+    }
+    
+    /// <remarks/>
+    public partial class GetWorkflowManagementStateCompletedEventArgs : System.EventArgs {
+    }
 
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.1055.0")]

@@ -77,7 +77,7 @@ namespace VendorHandler.Canon.ScanFront
                 if (!string.IsNullOrEmpty(resp.tempid))
                 {
                     // Return connection id
-                    request = new ConnectRequest(wait: null, pwid: EncodePwid(password, resp.tempid)).GetRequest();
+                    request = new ConnectRequest(connectionId: null, pwid: EncodePwid(password, resp.tempid)).GetRequest();
 
                     resp = MakeRequest<ConnectResponse>(request);
 

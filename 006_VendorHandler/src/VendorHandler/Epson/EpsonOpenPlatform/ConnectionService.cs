@@ -60,7 +60,7 @@ namespace VendorHandler.Epson.EpsonOpenPlatform
             // no_reboot is appended after the admin_password query, hence the & separator.
             var request = new RestRequest($"{CreateAdminUrl("configure")}&no_reboot={(noReboot ? "true" : "false")}", Method.POST);
             // Nulls are stripped first so unset sections and fields are not sent to the device.
-            request.AddBody(Serialize(data));
+            request.AddParameter("application/json", Serialize(data), ParameterType.RequestBody);
 
             var response = Client.Execute<ConfigureResponse>(request);
 
