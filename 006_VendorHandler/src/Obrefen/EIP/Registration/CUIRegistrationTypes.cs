@@ -4,7 +4,9 @@ namespace Obrefen.EIP.Registration {
     
     // Data and message types of the CUIRegistration service, written from their callers: only the
     // members the code uses. The WS-Security header is added by XRXWSEHelper.PasswordDigestBehavior,
-    // so the Security members of the messages are not part of the message.
+    // so the Security members of the messages are not part of the message. The body members also name
+    // their namespace in an XmlElement attribute: Mono's WCF takes it from there only, not from
+    // MessageBodyMember (on .NET both say the same).
     
     /// <remarks/>
     [XmlTypeAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1")]
@@ -103,6 +105,7 @@ namespace Obrefen.EIP.Registration {
     public class PutRegistrationRequest1 {
         public SecurityHeaderType Security;
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1", Order=0)]
+        [XmlElementAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1")]
         public PutRegistrationRequest PutRegistrationRequest;
     }
     
@@ -111,6 +114,7 @@ namespace Obrefen.EIP.Registration {
     public class UpdateRegistrationRequest1 {
         public SecurityHeaderType Security;
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1", Order=0)]
+        [XmlElementAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1")]
         public UpdateRegistrationRequest UpdateRegistrationRequest;
     }
     
@@ -119,6 +123,7 @@ namespace Obrefen.EIP.Registration {
     public class DeleteRegistrationRequest1 {
         public SecurityHeaderType Security;
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1", Order=0)]
+        [XmlElementAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1")]
         public DeleteRegistrationRequest DeleteRegistrationRequest;
     }
     
@@ -127,6 +132,7 @@ namespace Obrefen.EIP.Registration {
     public class PutWebletRequest {
         public SecurityHeaderType Security;
         [System.ServiceModel.MessageBodyMemberAttribute(Name="PutWebletRequest", Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1", Order=0)]
+        [XmlElementAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1")]
         public PutWebletRequestType PutWebletRequest1;
     }
 }

@@ -44,6 +44,7 @@ namespace Obrefen.EIP.Registration {
         
         /// <remarks/>
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1")]
         public ChecksumResponse ChecksumResponse;
         public ChecksumResponse1() {
         }
@@ -129,6 +130,7 @@ namespace Obrefen.EIP.Registration {
         
         /// <remarks/>
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1")]
         public ListRegistrationsRequest ListRegistrationsRequest;
         public ListRegistrationsRequest1() {
         }
@@ -146,6 +148,7 @@ namespace Obrefen.EIP.Registration {
         
         /// <remarks/>
         [System.ServiceModel.MessageBodyMemberAttribute(Name="ListRegistrationsResponse", Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1", Order=0)]
+        [System.Xml.Serialization.XmlArrayAttribute(Namespace="http://www.obrefen.com/webservices/office/cuiregistration/1")]
         [System.Xml.Serialization.XmlArrayItemAttribute("element", IsNullable=false)]
         public ListRegistrationsResponseElement[] ListRegistrationsResponse1;
         public ListRegistrationsResponse() {
@@ -448,7 +451,7 @@ namespace Obrefen.EIP.Registration {
             {
                 return ServiceProxy.GetInterfaceVersion(new GetInterfaceVersionRequest());
             }
-            catch (System.Web.Services.Protocols.SoapException e)
+            catch (System.ServiceModel.FaultException e)
             {
                 throw ParseSoapException(e);
             }
@@ -467,7 +470,7 @@ namespace Obrefen.EIP.Registration {
             {
                 return ServiceProxy.ListRegistrations(new ListRegistrationsRequest());
             }
-            catch (System.Web.Services.Protocols.SoapException e)
+            catch (System.ServiceModel.FaultException e)
             {
                 throw ParseSoapException(e);
             }
@@ -486,7 +489,7 @@ namespace Obrefen.EIP.Registration {
             {
                 return ServiceProxy.GetRegistration(getReg);
             }
-            catch (System.Web.Services.Protocols.SoapException e)
+            catch (System.ServiceModel.FaultException e)
             {
                 throw ParseSoapException(e);
             }
@@ -507,7 +510,7 @@ namespace Obrefen.EIP.Registration {
             {
                 ServiceProxy.DeleteRegistration(null, delReq);
             }
-            catch (System.Web.Services.Protocols.SoapException e)
+            catch (System.ServiceModel.FaultException e)
             {
                 throw ParseSoapException(e);
             }
@@ -526,7 +529,7 @@ namespace Obrefen.EIP.Registration {
             {
                 return ServiceProxy.PutRegistration(null, regEntry);
             }
-            catch (System.Web.Services.Protocols.SoapException e)
+            catch (System.ServiceModel.FaultException e)
             {
                 throw ParseSoapException(e);
             }
@@ -566,7 +569,7 @@ namespace Obrefen.EIP.Registration {
             {
                 return ServiceProxy.UpdateRegistration(null, updateReg);
             }
-            catch (System.Web.Services.Protocols.SoapException e)
+            catch (System.ServiceModel.FaultException e)
             {
                 throw ParseSoapException(e);
             }
@@ -717,6 +720,24 @@ namespace Obrefen.EIP.Registration {
  #endregion Helper 
 
         #region Exception Parsing
+		/// <summary>
+		/// Turn the FaultException of a WCF call into the SoapException parsed below.
+		/// </summary>
+		private System.Exception ParseSoapException(System.ServiceModel.FaultException faultExc)
+		{
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			System.Xml.XmlElement detail = doc.CreateElement("detail");
+			System.ServiceModel.Channels.MessageFault fault = faultExc.CreateMessageFault();
+			if (fault.HasDetail)
+			{
+				System.Xml.XmlReader reader = fault.GetReaderAtDetailContents();
+				reader.MoveToContent();
+				detail.AppendChild(doc.ReadNode(reader));
+			}
+			return ParseSoapException(new System.Web.Services.Protocols.SoapException(faultExc.Message,
+				System.Web.Services.Protocols.SoapException.ClientFaultCode, null, fault.HasDetail ? detail : null));
+		}
+
 		/// <summary>
 		/// Parse SoapException in to useful format.
 		/// </summary>

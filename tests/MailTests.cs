@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using MailKit;
+using MailKit.Net.Imap;
+using MeltaVex;
+using MeltaVex.Config;
+using MeltaVex.Domain;
+using MeltaVex.Mail;
+using MimeKit;
+using Xunit;
+
+namespace Backend.Tests
+{
+    [Collection("Database")]
+    public class MailTests : IClassFixture<MailServers>
+    {
+        private readonly MailServers servers;
+        private readonly string pdf = Path.Combine(Programs.TempDir(), "scan.pdf");
+
+        public MailTests(MailServers servers)
+        {
+            this.servers = servers;
+            File.WriteAllText(pdf, "%PDF-1.4 scan");
+            AdConfig.Set("smtp_from", "docupro@localhost");
+            AdConfig.Set("smtp_host", "127.0.0.1");
+            AdConfig.Set("smtp_port", servers.SmtpPort.ToString());
+            AdConfig.Set("smtp_admin", "admin@localhost");
+        }
+
+        private static AdUser User(string login, string email)
+        {
+            var group = Model<AdUserGroup>.Create(new AdUserGroup { Name = login, Active = true });
+            return Model<AdUser>.Create(new AdUser { Login = login, Email = email, Active = true, IdUserGroup = group.Id });
+        }
+
+        /// <summary>Mails the SMTP server received for an address.</summary>
+        private List<MimeMessage> Inbox(string to)
+        {
+            return Directory.GetFiles(Path.Combine(servers.Smtp, "new")).Select(f => MimeMessage.Load(f))
+                .Where(m => m.To.Mailboxes.Any(a => a.Address == to)).ToList();
+        }
+
+        private static bool HasPdf(MimeMessage m)
+        {
+            return m.BodyParts.OfType<MimePart>().Any(p => p.FileName == "scan.pdf");
+        }
+
+        /// <summary>Runs with the exporter of email.sender "1" (MailKit), then of "0" (System.Net.Mail).</summary>
+        private static void WithEachExporter(Action<MailExp> use)
+        {
+            try
+            {
+                foreach (var sender in new[] { "1", "0" })
+                {
+                    AppConfig.SetAppSetting("email.sender", sender);
+                    using (var mailer = MailExp.GetMailExp())
+                    {
+                        Assert.Equal(sender == "1" ? "NewMailExporter" : "MailExporter", mailer.GetType().Name);
+                        use(mailer);
+                    }
+                }
+            }
+            finally
+            {
+                AppConfig.SetAppSetting("email.sender", "");
+            }
+        }
+
+        [Fact]
+        public void ImporterReturnsPdfMailsOfKnownUsersAndResumesAfterTheNewest()
+        {
+            User("anna", "Anna@Example.org");
+            var now = DateTimeOffset.Now;
+            using (var imap = new ImapClient())
+            {
+                imap.Connect("127.0.0.1", servers.ImapPort, false);
+                imap.Authenticate(MailServers.User, MailServers.Password);
+                var folder = imap.GetFolder(imap.PersonalNamespaces[0]).Create("Scans", true);
+                void Put(string from, string subject, string file, double days)
+                {
+                    var body = new BodyBuilder { TextBody = "scan" };
+                    if (file != null)
+                        body.Attachments.Add(file, new byte[] { 1, 2, 3 });
+                    var message = new MimeMessage { Subject = subject, Date = now.AddDays(days), Body = body.ToMessageBody() };
+                    message.From.Add(MailboxAddress.Parse(from));
+                    message.To.Add(MailboxAddress.Parse("scan@localhost"));
+                    folder.Append(new AppendRequest(message, MessageFlags.None, message.Date));
+                }
+                Put("anna@example.org", "old", "scan.pdf", -5);
+                Put("anna@example.org", "pdf", "scan.pdf", -2);
+                Put("anna@example.org", "jpg", "photo.jpg", -1.9);
+                Put("anna@example.org", "none", null, -1.8);
+                Put("eve@example.org", "unknown", "scan.pdf", -1);
+
+                var importer = new ImapImporter("127.0.0.1", servers.ImapPort, false, MailServers.User, MailServers.Password);
+                importer.SetFolder("Scans");
+                importer.StartDate = now.AddDays(-3).DateTime;
+                var mails = importer.GetMessages();
+                Assert.Equal(new[] { "pdf" }, mails.Select(m => m.Message.Subject));
+                Assert.Equal("anna", mails[0].User.Login);
+
+                Put("anna@example.org", "later", "scan.pdf", 0);
+                importer.LeaveMessagesOnServer = false;
+                Assert.Equal(new[] { "later" }, importer.GetMessages().Select(m => m.Message.Subject));
+
+                folder.Open(FolderAccess.ReadOnly);
+                var flags = folder.Fetch(0, -1, MessageSummaryItems.Envelope | MessageSummaryItems.Flags)
+                    .Select(m => m.Envelope.Subject + ": " + m.Flags);
+                Assert.Equal("old: None; pdf: Seen; jpg: Seen; none: Seen; unknown: Seen, Deleted; later: Deleted", string.Join("; ", flags));
+            }
+        }
+
+        [Fact]
+        public void BothExportersDeliverEveryOverloadWithTheAttachment()
+        {
+            var users = new List<AdUser> { User("bob", "bob@localhost"), User("nomail", null) };
+            var files = new Dictionary<string, string> { { "scan.pdf", pdf } };
+            WithEachExporter(mailer =>
+            {
+                string id = mailer.GetType().Name;
+                Assert.True(mailer.Export(new List<string> { id + "@localhost" }, "<p>list</p>", files, "Scan " + id));
+                Assert.True(mailer.Export("one" + id + "@localhost", "<p>one</p>", files));
+                Assert.True(mailer.Export(users, "<p>users</p>", files));
+                var request = new MailRequest("request" + id + "@localhost", "<p>request</p>");
+                request.AddAttachment("scan.pdf", pdf);
+                Assert.True(mailer.Export(request));
+
+                Assert.Equal("Scan " + id, Inbox(id + "@localhost").Single().Subject);
+                Assert.True(new[] { id, "one" + id, "request" + id }.All(to => HasPdf(Inbox(to + "@localhost").Single())));
+            });
+            Assert.Equal(2, Inbox("bob@localhost").Count(HasPdf));
+        }
+
+        [Fact]
+        public void UnreachableServerMakesExportFailWithTheReason()
+        {
+            AdConfig.Set("smtp_port", MailServers.FreePort().ToString());
+            WithEachExporter(mailer =>
+            {
+                Assert.False(mailer.Export("lost@localhost", "<p>lost</p>"));
+                Assert.NotEmpty(mailer.GetLastError());
+            });
+        }
+
+        [Fact]
+        public async Task AsyncMailerSendsQueuedRequests()
+        {
+            var states = new ConcurrentBag<MailRequestState>();
+            var first = new MailRequest("queued@localhost", "<p>first</p>") { Completed = (r, s) => states.Add(s) };
+            var second = new MailRequest(new List<string> { "async1@localhost", "async2@localhost" }, "<p>second</p>") { Completed = (r, s) => states.Add(s) };
+            second.AddAttachment("scan.pdf", pdf);
+
+            AsyncMailer.Add(first);
+            Assert.Equal(1, AsyncMailer.Count());
+            await AsyncMailer.Send(second);
+            Assert.Equal(TaskStatus.RanToCompletion, AsyncMailer.Status);
+            Assert.Equal(0, AsyncMailer.Count());
+            Assert.Equal(new[] { MailRequestState.Sent, MailRequestState.Sent }, states);
+            Assert.Equal(MailRequestState.Sent, first.State);
+            Assert.Single(Inbox("queued@localhost"));
+            Assert.True(HasPdf(Inbox("async2@localhost").Single()));
+        }
+
+        [Fact]
+        public void LinkMailGoesToTheJobUserAndJobErrorToTheAdmin()
+        {
+            AdConfig.Set("ip_server", "10.0.0.5");
+            AdConfig.Set("ssl_port", "8443");
+            var template = Model<AdShareTemplate>.Create(new AdShareTemplate { Name = "mail" });
+            int done = Model<AdJob>.Create(new AdJob { IdUser = User("carol", "carol@localhost").Id, ShareTemplate = template }).Id;
+            int failed = Model<AdJob>.Create(new AdJob { Information = "paper jam", ShareTemplate = template }).Id;
+            using (var mailer = MailExp.GetMailExp())
+            {
+                Assert.True(new LinkMail(Model<AdJob>.FindUnique(x => x.Id == done), mailer).Export());
+                Assert.True(new JobError(Model<AdJob>.FindUnique(x => x.Id == failed), mailer).Export());
+            }
+
+            string hash = Model<AdJob>.FindUnique(x => x.Id == done, CacheMode.Refresh).Hash;
+            Assert.Matches("^" + done + "_[A-Za-z0-9]{30}$", hash);
+            Assert.Contains("https://10.0.0.5:8443/docupro/site/downloadJob?id=" + hash, Inbox("carol@localhost").Single().HtmlBody);
+            var error = Inbox("admin@localhost").Single();
+            Assert.Contains("#" + failed + " - Error", error.Subject);
+            Assert.Contains("paper jam", error.HtmlBody);
+        }
+    }
+}
