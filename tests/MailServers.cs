@@ -16,38 +16,44 @@ namespace Backend.Tests
         public const string User = "scan", Password = "secret";
         public readonly int ImapPort = FreePort(), SmtpPort = FreePort();
         public readonly string Smtp;
-        private readonly string dir = Programs.TempDir();
+        public readonly string Dir = Programs.TempDir();
         private readonly Process dovecot, smtpd;
 
         public MailServers()
         {
-            // Dovecot's login and mail processes must not run as root.
+            // Dovecot's login and mail processes must not run as root; as another user, all run as that user.
             bool root = Environment.UserName == "root";
             string mailUser = root ? "dovecot" : Environment.UserName;
-            Directory.CreateDirectory(Path.Combine(dir, "home"));
-            File.WriteAllText(Path.Combine(dir, "passwd"), User + ":{PLAIN}" + Password + "\n");
-            File.WriteAllText(Path.Combine(dir, "dovecot.conf"), $@"base_dir = {dir}/run
-state_dir = {dir}/run
-log_path = {dir}/dovecot.log
+            string mailGroup = root ? "dovecot" : Output("id", "-gn");
+            Directory.CreateDirectory(Path.Combine(Dir, "home"));
+            File.WriteAllText(Path.Combine(Dir, "passwd"), User + ":{PLAIN}" + Password + "\n");
+            File.WriteAllText(Path.Combine(Dir, "dovecot.conf"), $@"base_dir = {Dir}/run
+state_dir = {Dir}/run
+log_path = {Dir}/dovecot.log
 protocols = imap
 listen = 127.0.0.1
 ssl = no
 disable_plaintext_auth = no
 default_login_user = {(root ? "dovenull" : mailUser)}
 default_internal_user = {mailUser}
+default_internal_group = {mailGroup}
 first_valid_uid = 1
 mail_uid = {mailUser}
-mail_gid = {mailUser}
+mail_gid = {mailGroup}
 passdb {{
   driver = passwd-file
-  args = scheme=PLAIN {dir}/passwd
+  args = scheme=PLAIN {Dir}/passwd
 }}
 userdb {{
   driver = static
-  args = home={dir}/home/%u
+  args = home={Dir}/home/%u
 }}
 mail_location = maildir:~/Maildir
+service anvil {{
+  chroot =
+}}
 service imap-login {{
+  chroot =
   inet_listener imap {{
     address = 127.0.0.1
     port = {ImapPort}
@@ -57,12 +63,18 @@ service imap-login {{
   }}
 }}
 ");
-            Process.Start("chmod", "777 " + Path.Combine(dir, "home")).WaitForExit();
-            dovecot = Start("dovecot", $"-F -c {dir}/dovecot.conf");
-            Smtp = Path.Combine(dir, "smtp");
+            Process.Start("chmod", "777 " + Path.Combine(Dir, "home")).WaitForExit();
+            dovecot = Start("/usr/sbin/dovecot", $"-F -c {Dir}/dovecot.conf");
+            Smtp = Path.Combine(Dir, "smtp");
             smtpd = Start("/usr/bin/python3", $"-m aiosmtpd -n -l 127.0.0.1:{SmtpPort} -c aiosmtpd.handlers.Mailbox {Smtp}");
             WaitFor(ImapPort);
             WaitFor(SmtpPort);
+        }
+
+        private static string Output(string file, string args)
+        {
+            using (var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true }))
+                return p.StandardOutput.ReadToEnd().Trim();
         }
 
         private static Process Start(string file, string args)
@@ -103,6 +115,7 @@ service imap-login {{
                 Process.Start("kill", p.Id.ToString()).WaitForExit();
                 p.WaitForExit();
             }
+            Directory.Delete(Dir, true);
         }
     }
 }

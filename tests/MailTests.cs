@@ -19,12 +19,15 @@ namespace Backend.Tests
     public class MailTests : IClassFixture<MailServers>
     {
         private readonly MailServers servers;
-        private readonly string pdf = Path.Combine(Programs.TempDir(), "scan.pdf");
+        private readonly string pdf;
 
         public MailTests(MailServers servers)
         {
             this.servers = servers;
+            pdf = Path.Combine(servers.Dir, "scan.pdf");
             File.WriteAllText(pdf, "%PDF-1.4 scan");
+            AppDomain.CurrentDomain.SetData("smtp", servers.Smtp);
+            AppDomain.CurrentDomain.SetData("pdf", pdf);
             AdConfig.Set("smtp_from", "docupro@localhost");
             AdConfig.Set("smtp_host", "127.0.0.1");
             AdConfig.Set("smtp_port", servers.SmtpPort.ToString());
@@ -34,13 +37,18 @@ namespace Backend.Tests
         private static AdUser User(string login, string email)
         {
             var group = Model<AdUserGroup>.Create(new AdUserGroup { Name = login, Active = true });
-            return Model<AdUser>.Create(new AdUser { Login = login, Email = email, Active = true, IdUserGroup = group.Id });
+            return Model<AdUser>.Create(new AdUser { Login = login, Firstname = login, Lastname = login, Email = email, Active = true, IdUserGroup = group.Id });
+        }
+
+        private static string Data(string name)
+        {
+            return (string)AppDomain.CurrentDomain.GetData(name);
         }
 
         /// <summary>Mails the SMTP server received for an address.</summary>
-        private List<MimeMessage> Inbox(string to)
+        private static List<MimeMessage> Inbox(string to)
         {
-            return Directory.GetFiles(Path.Combine(servers.Smtp, "new")).Select(f => MimeMessage.Load(f))
+            return Directory.GetFiles(Path.Combine(Data("smtp"), "new")).Select(f => MimeMessage.Load(f))
                 .Where(m => m.To.Mailboxes.Any(a => a.Address == to)).ToList();
         }
 
@@ -49,24 +57,48 @@ namespace Backend.Tests
             return m.BodyParts.OfType<MimePart>().Any(p => p.FileName == "scan.pdf");
         }
 
-        /// <summary>Runs with the exporter of email.sender "1" (MailKit), then of "0" (System.Net.Mail).</summary>
-        private static void WithEachExporter(Action<MailExp> use)
+        private static MailExp Mailer()
         {
+            var mailer = MailExp.GetMailExp();
+            AppDomain.CurrentDomain.SetData("exporter", mailer.GetType().Name);
+            return mailer;
+        }
+
+        /// <summary>
+        /// Runs a test here, where email.sender has its default "1" (MailKit), then in a second AppDomain with "0"
+        /// (System.Net.Mail): Mono reads appSettings once per domain and its RefreshSection does nothing, so that
+        /// domain gets its own copy of the config file, set through AppConfig before the first read.
+        /// </summary>
+        private void WithEachExporter(CrossAppDomainDelegate test)
+        {
+            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = Path.Combine(servers.Dir, "test.config") };
+            File.Copy(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, setup.ConfigurationFile, true);
+            var domain = AppDomain.CreateDomain("email.sender 0", null, setup);
             try
             {
-                foreach (var sender in new[] { "1", "0" })
-                {
-                    AppConfig.SetAppSetting("email.sender", sender);
-                    using (var mailer = MailExp.GetMailExp())
-                    {
-                        Assert.Equal(sender == "1" ? "NewMailExporter" : "MailExporter", mailer.GetType().Name);
-                        use(mailer);
-                    }
-                }
+                domain.DoCallBack(() => AppConfig.SetAppSetting("email.sender", "0"));
+                domain.SetData("smtp", servers.Smtp);
+                domain.SetData("pdf", pdf);
+                foreach (var d in new[] { AppDomain.CurrentDomain, domain })
+                    d.DoCallBack(new Remote { Test = test }.Run);
+                Assert.Equal("NewMailExporter MailExporter", AppDomain.CurrentDomain.GetData("exporter") + " " + domain.GetData("exporter"));
             }
             finally
             {
-                AppConfig.SetAppSetting("email.sender", "");
+                AppDomain.Unload(domain);
+            }
+        }
+
+        [Serializable]
+        private class Remote
+        {
+            public CrossAppDomainDelegate Test;
+
+            // xunit's assertion exceptions cannot cross AppDomains; their text can.
+            public void Run()
+            {
+                try { Test(); }
+                catch (Exception e) { throw new InvalidOperationException(e.ToString()); }
             }
         }
 
@@ -80,7 +112,7 @@ namespace Backend.Tests
                 imap.Connect("127.0.0.1", servers.ImapPort, false);
                 imap.Authenticate(MailServers.User, MailServers.Password);
                 var folder = imap.GetFolder(imap.PersonalNamespaces[0]).Create("Scans", true);
-                void Put(string from, string subject, string file, double days)
+                void Put(string from, string subject, string file, int days)
                 {
                     var body = new BodyBuilder { TextBody = "scan" };
                     if (file != null)
@@ -90,15 +122,15 @@ namespace Backend.Tests
                     message.To.Add(MailboxAddress.Parse("scan@localhost"));
                     folder.Append(new AppendRequest(message, MessageFlags.None, message.Date));
                 }
-                Put("anna@example.org", "old", "scan.pdf", -5);
-                Put("anna@example.org", "pdf", "scan.pdf", -2);
-                Put("anna@example.org", "jpg", "photo.jpg", -1.9);
-                Put("anna@example.org", "none", null, -1.8);
+                Put("anna@example.org", "old", "scan.pdf", -6);
+                Put("anna@example.org", "pdf", "scan.pdf", -4);
+                Put("anna@example.org", "jpg", "photo.jpg", -3);
+                Put("anna@example.org", "none", null, -2);
                 Put("eve@example.org", "unknown", "scan.pdf", -1);
 
                 var importer = new ImapImporter("127.0.0.1", servers.ImapPort, false, MailServers.User, MailServers.Password);
                 importer.SetFolder("Scans");
-                importer.StartDate = now.AddDays(-3).DateTime;
+                importer.StartDate = now.AddDays(-5).DateTime;
                 var mails = importer.GetMessages();
                 Assert.Equal(new[] { "pdf" }, mails.Select(m => m.Message.Subject));
                 Assert.Equal("anna", mails[0].User.Login);
@@ -117,20 +149,25 @@ namespace Backend.Tests
         [Fact]
         public void BothExportersDeliverEveryOverloadWithTheAttachment()
         {
-            var users = new List<AdUser> { User("bob", "bob@localhost"), User("nomail", null) };
-            var files = new Dictionary<string, string> { { "scan.pdf", pdf } };
-            WithEachExporter(mailer =>
+            User("bob", "bob@localhost");
+            User("nomail", null);
+            WithEachExporter(() =>
             {
-                string id = mailer.GetType().Name;
-                Assert.True(mailer.Export(new List<string> { id + "@localhost" }, "<p>list</p>", files, "Scan " + id));
-                Assert.True(mailer.Export("one" + id + "@localhost", "<p>one</p>", files));
-                Assert.True(mailer.Export(users, "<p>users</p>", files));
-                var request = new MailRequest("request" + id + "@localhost", "<p>request</p>");
-                request.AddAttachment("scan.pdf", pdf);
-                Assert.True(mailer.Export(request));
+                var users = Model<AdUser>.FindMany(x => x.Login == "bob" || x.Login == "nomail").ToList();
+                var files = new Dictionary<string, string> { { "scan.pdf", Data("pdf") } };
+                using (var mailer = Mailer())
+                {
+                    string id = mailer.GetType().Name;
+                    Assert.True(mailer.Export(new List<string> { id + "@localhost" }, "<p>list</p>", files, "Scan " + id), mailer.GetLastError());
+                    Assert.True(mailer.Export("one" + id + "@localhost", "<p>one</p>", files), mailer.GetLastError());
+                    Assert.True(mailer.Export(users, "<p>users</p>", files), mailer.GetLastError());
+                    var request = new MailRequest("request" + id + "@localhost", "<p>request</p>");
+                    request.AddAttachment("scan.pdf", Data("pdf"));
+                    Assert.True(mailer.Export(request), mailer.GetLastError());
 
-                Assert.Equal("Scan " + id, Inbox(id + "@localhost").Single().Subject);
-                Assert.True(new[] { id, "one" + id, "request" + id }.All(to => HasPdf(Inbox(to + "@localhost").Single())));
+                    Assert.Equal("Scan " + id, Inbox(id + "@localhost").Single().Subject);
+                    Assert.True(new[] { id, "one" + id, "request" + id }.All(to => HasPdf(Inbox(to + "@localhost").Single())));
+                }
             });
             Assert.Equal(2, Inbox("bob@localhost").Count(HasPdf));
         }
@@ -139,10 +176,13 @@ namespace Backend.Tests
         public void UnreachableServerMakesExportFailWithTheReason()
         {
             AdConfig.Set("smtp_port", MailServers.FreePort().ToString());
-            WithEachExporter(mailer =>
+            WithEachExporter(() =>
             {
-                Assert.False(mailer.Export("lost@localhost", "<p>lost</p>"));
-                Assert.NotEmpty(mailer.GetLastError());
+                using (var mailer = Mailer())
+                {
+                    Assert.False(mailer.Export("lost@localhost", "<p>lost</p>"));
+                    Assert.NotEmpty(mailer.GetLastError());
+                }
             });
         }
 
@@ -159,7 +199,7 @@ namespace Backend.Tests
             await AsyncMailer.Send(second);
             Assert.Equal(TaskStatus.RanToCompletion, AsyncMailer.Status);
             Assert.Equal(0, AsyncMailer.Count());
-            Assert.Equal(new[] { MailRequestState.Sent, MailRequestState.Sent }, states);
+            Assert.Equal(new[] { MailRequestState.Sent, MailRequestState.Sent }, states.ToArray());
             Assert.Equal(MailRequestState.Sent, first.State);
             Assert.Single(Inbox("queued@localhost"));
             Assert.True(HasPdf(Inbox("async2@localhost").Single()));

@@ -98,8 +98,10 @@ namespace MeltaVex.Domain
             RpBilling bill = new RpBilling
             {
                 IdDevice = device.Id,
+                IdDeviceGroup = device.IdDeviceGroup,
                 IdUser = user.Id,
                 Type = type,
+                DorneniaInformation = dorneniaInfo,
                 Data = jobTime
             };
 

@@ -28,14 +28,15 @@ namespace MeltaVex.Mail
 
                 if (!String.IsNullOrEmpty(_host))
                 {
-                    // UseDefaultCredentials is replaced below when an explicit user name and
-                    // password are configured.
+                    // The default credentials are replaced below when an explicit user name and
+                    // password are configured. They are set as Credentials, which is what
+                    // UseDefaultCredentials = true does; Mono does not implement that setter.
                     smtp = new SmtpClient()
                     {
                         Host = _host,
                         Port = _port,
                         EnableSsl = _ssl,
-                        UseDefaultCredentials = true,
+                        Credentials = CredentialCache.DefaultNetworkCredentials,
                         DeliveryMethod = SmtpDeliveryMethod.Network,
                         Timeout = 20000
                     };

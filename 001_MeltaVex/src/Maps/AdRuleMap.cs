@@ -127,7 +127,7 @@ namespace MeltaVex.Maps
                 });
 
             });
-            Bag<AdUser>(x => x.Users, collectionMapping =>
+            Bag<AdDeviceGroup>(x => x.DeviceGroup, collectionMapping =>
             {
                 collectionMapping.Table("ad_rule_device_group");
                 collectionMapping.Cascade(global::NHibernate.Mapping.ByCode.Cascade.None);

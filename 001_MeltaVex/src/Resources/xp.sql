@@ -379,9 +379,7 @@ create table public.ad_rule (
     primary key (id)
 );
 
--- Links of a rule to the users, user groups, devices and device groups it applies to. AdRuleMap
--- maps its Users bag twice; the second mapping (to ad_rule_device_group) wins, so that table gets no
--- foreign key to either side.
+-- Links of a rule to the users, user groups, devices and device groups it applies to.
 create table public.ad_rule_user (
     id_rule int4 not null,
     id_user int4 not null
@@ -559,6 +557,8 @@ alter table public.ad_rule_user_group add foreign key (id_rule) references publi
 alter table public.ad_rule_user_group add foreign key (id_user_group) references public.ad_user_group;
 alter table public.ad_rule_device add foreign key (id_rule) references public.ad_rule;
 alter table public.ad_rule_device add foreign key (id_device) references public.ad_device;
+alter table public.ad_rule_device_group add foreign key (id_rule) references public.ad_rule;
+alter table public.ad_rule_device_group add foreign key (id_device_group) references public.ad_device_group;
 alter table public.ad_supply_history add foreign key (id_device) references public.ad_device;
 alter table public.ad_supply add foreign key (id_device) references public.ad_device;
 alter table public.ad_supply add foreign key (id_device_ph) references public.ad_device_ph;

@@ -5,9 +5,9 @@ namespace Obrefen.EIP.DeviceConfiguration {
     using System.Web.Services.Protocols;
     
     
-    /// <remarks/>
     // The proxy of the device configuration service: only the operation the code calls. The WS-Security
     // header (WSE3 is not to be had) is an XRXWSEHelper.SecurityHeader, made afresh for every call.
+    /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "4.8.3928.0")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
