@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 
 namespace Backend.Tests
@@ -30,15 +28,6 @@ namespace Backend.Tests
             process.OutputDataReceived += (sender, e) => { lock (lines) { lines.Add(e.Data ?? ""); Monitor.PulseAll(lines); } };
             process.BeginOutputReadLine();
             WaitFor("listening");
-        }
-
-        public static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         /// <summary>Waits until the stand-in has printed a line containing the text, and returns it.</summary>

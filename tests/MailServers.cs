@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
@@ -14,7 +13,7 @@ namespace Backend.Tests
     public class MailServers : IDisposable
     {
         public const string User = "scan", Password = "secret";
-        public readonly int ImapPort = FreePort(), SmtpPort = FreePort();
+        public readonly int ImapPort = Programs.FreePort(), SmtpPort = Programs.FreePort();
         public readonly string Smtp;
         public readonly string Dir = Programs.TempDir();
         private readonly Process dovecot, smtpd;
@@ -80,15 +79,6 @@ service imap-login {{
         private static Process Start(string file, string args)
         {
             return Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false });
-        }
-
-        public static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private static void WaitFor(int port)

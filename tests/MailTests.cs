@@ -175,7 +175,7 @@ namespace Backend.Tests
         [Fact]
         public void UnreachableServerMakesExportFailWithTheReason()
         {
-            AdConfig.Set("smtp_port", MailServers.FreePort().ToString());
+            AdConfig.Set("smtp_port", Programs.FreePort().ToString());
             WithEachExporter(() =>
             {
                 using (var mailer = Mailer())

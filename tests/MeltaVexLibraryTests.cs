@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.Configuration;
 using System.Linq;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using MeltaVex;
 using MeltaVex.Config;
 using MeltaVex.Domain;
@@ -98,10 +96,7 @@ namespace Backend.Tests
             string dir = Programs.TempDir();
             var encrypt = typeof(NHelper).Assembly.GetType("MeltaVex.DSCryptography").GetMethod("Encrypt", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
             File.WriteAllText(Path.Combine(dir, "ver.txt"), (string)encrypt.Invoke(null, new object[] { "<update><version>1.29.24100.3</version></update>" }));
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port = Programs.FreePort();
 
             AdConfig.Set("updAddr", $"http://127.0.0.1:{port}/ver.txt");
             Assert.Equal("", VersionFileHelper.GetNewVersion());

@@ -30,7 +30,7 @@ namespace Backend.Tests
         public void BrotherInstallThenRemove()
         {
             string cert = MakeCertificate();
-            int port = DeviceStandIn.FreePort();
+            int port = Programs.FreePort();
             using (var device = new DeviceStandIn("brother.py", port, "secret"))
             {
                 Assert.StartsWith("{\"Result\":true,", Run(port, "secret", File.ReadAllText(cert), true).Output);
@@ -48,7 +48,7 @@ namespace Backend.Tests
         [Fact]
         public void BrotherErrorsReachTheResult()
         {
-            int port = DeviceStandIn.FreePort();
+            int port = Programs.FreePort();
             using (var device = new DeviceStandIn("brother.py", port, "secret"))
             {
                 var (code, output) = Run(port, "secret", null, true);

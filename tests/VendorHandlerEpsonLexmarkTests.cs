@@ -38,7 +38,7 @@ namespace Backend.Tests
         [Fact]
         public void EpsonInstallThenRemove()
         {
-            int port = DeviceStandIn.FreePort();
+            int port = Programs.FreePort();
             using (var epson = new DeviceStandIn("epson.py", port, "secret", Cert, Key))
             {
                 var data = new { v = 1, devaddr = "127.0.0.1:" + port, p = "secret", ip = "10.1.2.3", port_s = "8443", vu = "scan", devid = "7", Install = true };
@@ -58,7 +58,7 @@ namespace Backend.Tests
         [Fact]
         public void EpsonWrongPasswordFails()
         {
-            int port = DeviceStandIn.FreePort();
+            int port = Programs.FreePort();
             using (new DeviceStandIn("epson.py", port, "secret", Cert, Key))
             {
                 var (code, output) = Run(new { v = 1, devaddr = "127.0.0.1:" + port, p = "wrong", devid = "7", Install = true });
@@ -71,7 +71,7 @@ namespace Backend.Tests
         [Fact]
         public void LexmarkInstallReinstallRemove()
         {
-            int port = DeviceStandIn.FreePort();
+            int port = Programs.FreePort();
             using (var lexmark = new DeviceStandIn("lexmark.py", port, "admin", "secret", Cert, Key))
             {
                 string devaddr = "127.0.0.1:" + port;
@@ -94,7 +94,7 @@ namespace Backend.Tests
         [Fact]
         public void LexmarkWrongPasswordFails()
         {
-            int port = DeviceStandIn.FreePort();
+            int port = Programs.FreePort();
             using (new DeviceStandIn("lexmark.py", port, "admin", "secret", Cert, Key))
             {
                 var (code, output) = Run(new { v = 7, devaddr = "127.0.0.1:" + port, l = "admin", p = "wrong", Install = true });

@@ -19,7 +19,7 @@ namespace Backend.Tests
         [Fact]
         public void ObrefenInstallThenRemove()
         {
-            int port = DeviceStandIn.FreePort();
+            int port = Programs.FreePort();
             using (var device = new DeviceStandIn("obrefen.py", port, "admin", "secret", "firstGenEIPBrowser", "thirdGenEIPBrowser"))
             {
                 Assert.StartsWith("{\"Result\":true,", Run(port, "secret", true).Output);
@@ -38,7 +38,7 @@ namespace Backend.Tests
         [Fact]
         public void ObrefenWrongPasswordFails()
         {
-            int port = DeviceStandIn.FreePort();
+            int port = Programs.FreePort();
             using (var device = new DeviceStandIn("obrefen.py", port, "admin", "secret"))
             {
                 Assert.StartsWith("{\"Result\":true,", Run(port, "secret", true).Output);

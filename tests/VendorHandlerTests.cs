@@ -25,7 +25,7 @@ namespace Backend.Tests
         [Fact]
         public void CanonInstallThenRemove()
         {
-            int port = DeviceStandIn.FreePort();
+            int port = Programs.FreePort();
             using (var canon = new DeviceStandIn("canon_scanfront.py", port, "secret"))
             {
                 var data = new { v = 3, devaddr = "127.0.0.1:" + port, p = "secret", ip = "10.1.2.3", port = "8080", vu = "scan", devid = "7", Install = true };
@@ -42,7 +42,7 @@ namespace Backend.Tests
         [Fact]
         public void CanonWrongPasswordFails()
         {
-            int port = DeviceStandIn.FreePort();
+            int port = Programs.FreePort();
             using (new DeviceStandIn("canon_scanfront.py", port, "secret"))
             {
                 var (code, output) = Run(new { v = 3, devaddr = "127.0.0.1:" + port, p = "wrong", Install = true });

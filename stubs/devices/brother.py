@@ -14,7 +14,7 @@ import hashlib
 import json
 import ssl
 import sys
-from http.server import BaseHTTPRequestHandler, HTTPServer
+import device
 
 port, password = int(sys.argv[1]), sys.argv[2]
 empty_app = {"application_id": "", "display_name": "", "url": "", "argument": ""}
@@ -31,7 +31,7 @@ def show():
     print(json.dumps({"applied": applied, "settings": settings["settings"], "ca_files": thumbprints}), flush=True)
 
 
-class Handler(BaseHTTPRequestHandler):
+class Handler(device.Handler):
     def do_POST(self):
         global settings, applied
         request = json.loads(self.rfile.read(int(self.headers["Content-Length"])))
@@ -62,18 +62,5 @@ class Handler(BaseHTTPRequestHandler):
         show()
         self.answer(200, {})
 
-    def answer(self, status, reply):
-        body = json.dumps(reply).encode("utf-8")
-        self.send_response(status)
-        self.send_header("Content-Type", "application/json")
-        self.send_header("Content-Length", str(len(body)))
-        self.end_headers()
-        self.wfile.write(body)
 
-    def log_message(self, format, *args):
-        pass
-
-
-server = HTTPServer(("127.0.0.1", port), Handler)
-print("listening", flush=True)
-server.serve_forever()
+device.serve(Handler, ("127.0.0.1", port))

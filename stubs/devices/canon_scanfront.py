@@ -11,8 +11,8 @@ import hashlib
 import json
 import sys
 import uuid
-from http.server import BaseHTTPRequestHandler, HTTPServer
 from urllib.parse import parse_qs, urlsplit
+import device
 
 SUCCESS, ILLEGAL_ACCESS, INVALID_CONNECTION_ID, INVALID_API = 0, 1, 2, 8
 
@@ -29,11 +29,11 @@ def show():
     print(json.dumps(state, sort_keys=True), flush=True)
 
 
-class Handler(BaseHTTPRequestHandler):
+class Handler(device.Handler):
     def do_GET(self):
         url = urlsplit(self.path)
         query = {k: v[0] for k, v in parse_qs(url.query, keep_blank_values=True).items()}
-        self.answer(self.handle_api(url.path.strip("/"), query))
+        self.answer(200, self.handle_api(url.path.strip("/"), query))
 
     def handle_api(self, api, query):
         if api == "connect":
@@ -65,18 +65,5 @@ class Handler(BaseHTTPRequestHandler):
             return {"Result": INVALID_API}
         return {"Result": SUCCESS}
 
-    def answer(self, reply):
-        body = json.dumps(reply).encode("utf-8")
-        self.send_response(200)
-        self.send_header("Content-Type", "application/json")
-        self.send_header("Content-Length", str(len(body)))
-        self.end_headers()
-        self.wfile.write(body)
 
-    def log_message(self, format, *args):
-        pass
-
-
-server = HTTPServer(("127.0.0.1", port), Handler)
-print("listening", flush=True)
-server.serve_forever()
+device.serve(Handler, ("127.0.0.1", port))

@@ -10,11 +10,10 @@ body that is not a JSON object. Prints "listening" once it listens and then its 
 after every change.
 """
 import json
-import ssl
 import sys
 import uuid
-from http.server import BaseHTTPRequestHandler, HTTPServer
 from urllib.parse import parse_qs, urlsplit
+import device
 
 port, password, cert, key = int(sys.argv[1]), sys.argv[2], sys.argv[3], sys.argv[4]
 state = {"config": {}, "reboots": 0}
@@ -32,7 +31,7 @@ def merge(target, settings):
             target[name] = value
 
 
-class Handler(BaseHTTPRequestHandler):
+class Handler(device.Handler):
     def do_POST(self):
         url = urlsplit(self.path)
         query = {k: v[0] for k, v in parse_qs(url.query, keep_blank_values=True).items()}
@@ -55,21 +54,5 @@ class Handler(BaseHTTPRequestHandler):
         tag = state["config"].get("OpenPlatformSettings", {}).get("ServerConnection", {}).get("DeviceConfigTag", "")
         self.answer(200, {"access_token": uuid.uuid4().hex, "config_tag": tag, "no_reboot": str(no_reboot).lower()})
 
-    def answer(self, status, reply):
-        body = json.dumps(reply).encode("utf-8")
-        self.send_response(status)
-        self.send_header("Content-Type", "application/json")
-        self.send_header("Content-Length", str(len(body)))
-        self.end_headers()
-        self.wfile.write(body)
 
-    def log_message(self, format, *args):
-        pass
-
-
-server = HTTPServer(("127.0.0.1", port), Handler)
-context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
-context.load_cert_chain(cert, key)
-server.socket = context.wrap_socket(server.socket, server_side=True)
-print("listening", flush=True)
-server.serve_forever()
+device.serve(Handler, ("127.0.0.1", port), cert, key)

@@ -16,7 +16,7 @@ import json
 import ssl
 import struct
 import sys
-from http.server import BaseHTTPRequestHandler, HTTPServer
+import device
 
 ADDRESS = ("127.0.0.3", 443)
 ICON_WIDTH, ICON_HEIGHT = 72, 72
@@ -92,7 +92,7 @@ def certificate_management(operation, request):
 SERVICES = {"UIConfiguration": ui_configuration, "CertificateManagement": certificate_management}
 
 
-class Handler(BaseHTTPRequestHandler):
+class Handler(device.Handler):
     def do_GET(self):
         if self.path != "/oxpd/discovery":
             return self.answer(404, {"error": "Not found"})
@@ -113,21 +113,5 @@ class Handler(BaseHTTPRequestHandler):
         except Fault as fault:
             self.answer(fault.status, {"error": str(fault)})
 
-    def answer(self, status, reply):
-        body = json.dumps(reply).encode("utf-8")
-        self.send_response(status)
-        self.send_header("Content-Type", "application/json")
-        self.send_header("Content-Length", str(len(body)))
-        self.end_headers()
-        self.wfile.write(body)
 
-    def log_message(self, format, *args):
-        pass
-
-
-server = HTTPServer(ADDRESS, Handler)
-context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
-context.load_cert_chain(cert, key)
-server.socket = context.wrap_socket(server.socket, server_side=True)
-print("listening", flush=True)
-server.serve_forever()
+device.serve(Handler, ADDRESS, cert, key)

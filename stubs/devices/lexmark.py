@@ -14,11 +14,10 @@ as one JSON line after every change.
 import email.parser
 import email.policy
 import json
-import ssl
 import sys
 import uuid
-from http.server import BaseHTTPRequestHandler, HTTPServer
 from urllib.parse import parse_qs
+import device
 
 port, login, password, cert, key = int(sys.argv[1]), sys.argv[2], sys.argv[3], sys.argv[4], sys.argv[5]
 state = {"apps": {}, "sessions": 0}
@@ -42,7 +41,7 @@ def parse_settings(text):
     return settings
 
 
-class Handler(BaseHTTPRequestHandler):
+class Handler(device.Handler):
     def do_GET(self):
         self.dispatch("GET")
 
@@ -116,21 +115,5 @@ class Handler(BaseHTTPRequestHandler):
                 return 200, {"app": {"id": name, "name": name, "state": "running"}}
         return error(400, "No application package", "no .fls part")
 
-    def answer(self, status, reply, content_type="application/json"):
-        body = (reply if isinstance(reply, str) else json.dumps(reply)).encode("utf-8")
-        self.send_response(status)
-        self.send_header("Content-Type", content_type)
-        self.send_header("Content-Length", str(len(body)))
-        self.end_headers()
-        self.wfile.write(body)
 
-    def log_message(self, format, *args):
-        pass
-
-
-server = HTTPServer(("127.0.0.1", port), Handler)
-context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
-context.load_cert_chain(cert, key)
-server.socket = context.wrap_socket(server.socket, server_side=True)
-print("listening", flush=True)
-server.serve_forever()
+device.serve(Handler, ("127.0.0.1", port), cert, key)

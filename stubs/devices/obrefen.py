@@ -20,8 +20,8 @@ import sys
 import threading
 import zlib
 import xml.etree.ElementTree as ET
-from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from xml.sax.saxutils import escape
+import device
 
 SOAP = "http://schemas.xmlsoap.org/soap/envelope/"
 REG = "http://www.obrefen.com/webservices/office/cuiregistration/1"
@@ -104,7 +104,7 @@ SERVICES = {"/webservices/office/cuiregistration/1": (REG, registration_op),
             "/webservices/office/deviceconfiguration/1": (CONF, configuration_op)}
 
 
-class Handler(BaseHTTPRequestHandler):
+class Handler(device.Handler):
     protocol_version = "HTTP/1.1"
 
     def do_POST(self):
@@ -135,10 +135,5 @@ class Handler(BaseHTTPRequestHandler):
         self.end_headers()
         self.wfile.write(data)
 
-    def log_message(self, format, *args):
-        pass
 
-
-server = ThreadingHTTPServer(("127.0.0.1", port), Handler)
-print("listening", flush=True)
-server.serve_forever()
+device.serve(Handler, ("127.0.0.1", port))

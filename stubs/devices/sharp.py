@@ -17,13 +17,12 @@ import email
 import html
 import json
 import secrets
-import ssl
 import subprocess
 import sys
 import xml.etree.ElementTree as ET
 from http.cookies import SimpleCookie
-from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs, urlsplit
+import device
 
 cert_file, key_file, user, password = sys.argv[1:5]
 
@@ -107,7 +106,7 @@ def delete_application(index):
         ET.SubElement(image, "image-data")
 
 
-class Handler(BaseHTTPRequestHandler):
+class Handler(device.Handler):
     def session(self):
         cookie = SimpleCookie(self.headers.get("Cookie", ""))
         sid = cookie["MFPSESSIONID"].value if "MFPSESSIONID" in cookie else None
@@ -213,13 +212,5 @@ class Handler(BaseHTTPRequestHandler):
         self.end_headers()
         self.wfile.write(body)
 
-    def log_message(self, format, *args):
-        pass
 
-
-server = ThreadingHTTPServer(("127.0.0.2", 443), Handler)
-context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
-context.load_cert_chain(cert_file, key_file)
-server.socket = context.wrap_socket(server.socket, server_side=True)
-print("listening", flush=True)
-server.serve_forever()
+device.serve(Handler, ("127.0.0.2", 443), cert_file, key_file)
