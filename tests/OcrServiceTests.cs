@@ -70,7 +70,10 @@ namespace Backend.Tests
                 // One job at a time: the service holds one engine and is not made for jobs arriving together.
                 for (int i = 0; i < 3; i++)
                 {
-                    File.WriteAllText(Path.Combine(jobs, (17 + i).ToString(), "output.pdf"), "%PDF-1.4 job " + (17 + i));
+                    // Written beside and moved in whole, as the service starts on the file's creation.
+                    string written = Path.Combine(app, "output.pdf");
+                    File.WriteAllText(written, "%PDF-1.4 job " + (17 + i));
+                    File.Move(written, Path.Combine(jobs, (17 + i).ToString(), "output.pdf"));
                     WaitFor(() => File.Exists(calls) && File.ReadAllLines(calls).Length == i + 1);
                 }
             }
