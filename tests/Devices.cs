@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using AppReg.utils;
+using Newtonsoft.Json;
 
 namespace Backend.Tests
 {
@@ -28,6 +30,27 @@ namespace Backend.Tests
             process.OutputDataReceived += (sender, e) => { lock (lines) { lines.Add(e.Data ?? ""); Monitor.PulseAll(lines); } };
             process.BeginOutputReadLine();
             WaitFor("listening");
+        }
+
+        /// <summary>Runs VendorHandler.exe with the InstallData encrypted as its caller does.</summary>
+        public static (int ExitCode, string Output) RunVendorHandler(object data)
+        {
+            string exe = Path.Combine(Programs.OutputDir("006_VendorHandler"), "VendorHandler.exe");
+            return Programs.Run(exe, DSCryptography.Encrypt(JsonConvert.SerializeObject(data)), null, ("MONO_IOMAP", "all"));
+        }
+
+        /// <summary>Makes a self-signed certificate for the name (cert.pem, key.pem) in a new folder, and returns the folder.</summary>
+        public static string MakeCertificate(string name)
+        {
+            string dir = Programs.TempDir();
+            var info = new ProcessStartInfo("openssl", $"req -x509 -newkey rsa:2048 -nodes -subj /CN={name} -days 1 -keyout key.pem -out cert.pem")
+                { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardError = true };
+            using (var openssl = Process.Start(info))
+            {
+                openssl.StandardError.ReadToEnd();
+                openssl.WaitForExit();
+            }
+            return dir;
         }
 
         /// <summary>Waits until the stand-in has printed a line containing the text, and returns it.</summary>

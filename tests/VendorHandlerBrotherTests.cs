@@ -1,8 +1,5 @@
-using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
-using AppReg.utils;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace Backend.Tests
@@ -14,22 +11,13 @@ namespace Backend.Tests
         {
             var data = new { v = 5, devaddr = "127.0.0.1:" + port, p = password, ip = "10.1.2.3", port_s = "8443", vu = "scan", mu = "brother",
                 appname = "Skan", id = "5", uuid = "u-" + port, ca, Install = install };
-            string exe = Path.Combine(Programs.OutputDir("006_VendorHandler"), "VendorHandler.exe");
-            return Programs.Run(exe, DSCryptography.Encrypt(JsonConvert.SerializeObject(data)), null, ("MONO_IOMAP", "all"));
-        }
-
-        private static string MakeCertificate()
-        {
-            string dir = Programs.TempDir();
-            Process.Start(new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -subj /CN=ca -days 1 -keyout key.pem -out cert.pem")
-                { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
-            return Path.Combine(dir, "cert.pem");
+            return DeviceStandIn.RunVendorHandler(data);
         }
 
         [Fact]
         public void BrotherInstallThenRemove()
         {
-            string cert = MakeCertificate();
+            string cert = Path.Combine(DeviceStandIn.MakeCertificate("ca"), "cert.pem");
             int port = Programs.FreePort();
             using (var device = new DeviceStandIn("brother.py", port, "secret"))
             {
@@ -56,7 +44,7 @@ namespace Backend.Tests
                 Assert.StartsWith("{\"Result\":false,\"Message\":\"Nie znaleziono certyfikatu\"}", output);
 
                 // On Linux the tool's exit code (80005, wrong password) reaches the caller cut to 8 bits.
-                (code, output) = Run(port, "wrong", File.ReadAllText(MakeCertificate()), true);
+                (code, output) = Run(port, "wrong", File.ReadAllText(Path.Combine(DeviceStandIn.MakeCertificate("ca"), "cert.pem")), true);
                 Assert.Equal(255, code);
                 Assert.StartsWith("{\"Result\":false,\"Message\":\"Błąd komendy retrieve: Niezdefiniowany kod błędu: 133 (133)\"}", output);
             }

@@ -1,7 +1,4 @@
-using System.Diagnostics;
 using System.IO;
-using AppReg.utils;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace Backend.Tests
@@ -13,26 +10,9 @@ namespace Backend.Tests
 
         static VendorHandlerEpsonLexmarkTests()
         {
-            string dir = Programs.TempDir();
+            string dir = DeviceStandIn.MakeCertificate("127.0.0.1");
             Cert = Path.Combine(dir, "cert.pem");
             Key = Path.Combine(dir, "key.pem");
-            var info = new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -subj /CN=127.0.0.1 -days 1 -keyout key.pem -out cert.pem")
-            {
-                WorkingDirectory = dir,
-                UseShellExecute = false,
-                RedirectStandardError = true,
-            };
-            using (var process = Process.Start(info))
-            {
-                process.StandardError.ReadToEnd();
-                process.WaitForExit();
-            }
-        }
-
-        private static (int ExitCode, string Output) Run(object data)
-        {
-            string exe = Path.Combine(Programs.OutputDir("006_VendorHandler"), "VendorHandler.exe");
-            return Programs.Run(exe, DSCryptography.Encrypt(JsonConvert.SerializeObject(data)));
         }
 
         [Fact]
@@ -42,13 +22,13 @@ namespace Backend.Tests
             using (var epson = new DeviceStandIn("epson.py", port, "secret", Cert, Key))
             {
                 var data = new { v = 1, devaddr = "127.0.0.1:" + port, p = "secret", ip = "10.1.2.3", port_s = "8443", vu = "scan", devid = "7", Install = true };
-                Assert.StartsWith("{\"Result\":true,", Run(data).Output);
+                Assert.StartsWith("{\"Result\":true,", DeviceStandIn.RunVendorHandler(data).Output);
                 string installed = epson.WaitFor("\"reboots\": 1");
                 Assert.Contains("\"InitialWebPageURL\": \"https://10.1.2.3:8443/scan/default/index?id=7\"", installed);
                 Assert.Contains("\"DeviceConfigTag\": \"384314B9FDBC1A487729BD26665A1596\"", installed); // md5("xpress_scan_7")
                 Assert.Contains("\"UserName\": \"xpressScan\"", installed);
 
-                Assert.Equal(0, Run(new { v = 1, devaddr = "127.0.0.1:" + port, p = "secret", devid = "7", Install = false }).ExitCode);
+                Assert.Equal(0, DeviceStandIn.RunVendorHandler(new { v = 1, devaddr = "127.0.0.1:" + port, p = "secret", devid = "7", Install = false }).ExitCode);
                 string removed = epson.WaitFor("\"reboots\": 2");
                 Assert.Contains("\"InitialWebPageURL\": \"\"", removed);
                 Assert.Contains("\"UserName\": \"\"", removed);
@@ -61,7 +41,7 @@ namespace Backend.Tests
             int port = Programs.FreePort();
             using (new DeviceStandIn("epson.py", port, "secret", Cert, Key))
             {
-                var (code, output) = Run(new { v = 1, devaddr = "127.0.0.1:" + port, p = "wrong", devid = "7", Install = true });
+                var (code, output) = DeviceStandIn.RunVendorHandler(new { v = 1, devaddr = "127.0.0.1:" + port, p = "wrong", devid = "7", Install = true });
                 Assert.Equal(255, code);
                 Assert.StartsWith("{\"Result\":false,\"Message\":\"Niepowodzenie konfiguracji urządzenia: invalid_admin_password\"}", output);
             }
@@ -76,17 +56,17 @@ namespace Backend.Tests
             {
                 string devaddr = "127.0.0.1:" + port;
                 var data = new { v = 7, devaddr, l = "admin", p = "secret", ip = "10.1.2.3", port_s = "8443", vu = "scan", devid = "7", ca = "CERT", Install = true };
-                Assert.StartsWith("{\"Result\":true,", Run(data).Output);
+                Assert.StartsWith("{\"Result\":true,", DeviceStandIn.RunVendorHandler(data).Output);
                 string installed = lexmark.WaitFor("scan?id=7");
                 Assert.Contains("\"esf.xpressscan.settings.url\": \"\\\"https://10.1.2.3:8443/scan?id=7\\\"\"", installed);
                 Assert.Contains("\"esf.xpressscan.settings.CACert\": \"\\\"Q0VSVA==\\\"\"", installed);
                 lexmark.WaitFor("\"sessions\": 0}");
 
                 var sharp = new { v = 8, devaddr, l = "admin", p = "secret", ip = "10.1.2.3", port_s = "8443", vu = "scan", devid = "8", Install = true };
-                Assert.StartsWith("{\"Result\":true,", Run(sharp).Output);
+                Assert.StartsWith("{\"Result\":true,", DeviceStandIn.RunVendorHandler(sharp).Output);
                 Assert.DoesNotContain("CACert", lexmark.WaitFor("scan?id=8"));
 
-                Assert.Equal(0, Run(new { v = 7, devaddr, l = "admin", p = "secret", Install = false }).ExitCode);
+                Assert.Equal(0, DeviceStandIn.RunVendorHandler(new { v = 7, devaddr, l = "admin", p = "secret", Install = false }).ExitCode);
                 lexmark.WaitFor("{\"apps\": {}, \"sessions\": 0}");
             }
         }
@@ -97,7 +77,7 @@ namespace Backend.Tests
             int port = Programs.FreePort();
             using (new DeviceStandIn("lexmark.py", port, "admin", "secret", Cert, Key))
             {
-                var (code, output) = Run(new { v = 7, devaddr = "127.0.0.1:" + port, l = "admin", p = "wrong", Install = true });
+                var (code, output) = DeviceStandIn.RunVendorHandler(new { v = 7, devaddr = "127.0.0.1:" + port, l = "admin", p = "wrong", Install = true });
                 Assert.Equal(255, code);
                 Assert.StartsWith("{\"Result\":false,\"Message\":\"Nie udało się zautoryzować użytkownika!\"}", output);
             }

@@ -1,8 +1,5 @@
-using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
-using AppReg.utils;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace Backend.Tests
@@ -12,30 +9,21 @@ namespace Backend.Tests
         private static (int ExitCode, string Output) Run(string password, bool install, string ca = null)
         {
             var data = new { v = 2, devaddr = "127.0.0.3", p = password, ip = "10.1.2.3", port = "8080", port_s = "8443", vu = "hp", mu = "print", appname = "Druk", uuid = "u1", ca, Install = install };
-            string exe = Path.Combine(Programs.OutputDir("006_VendorHandler"), "VendorHandler.exe");
-            return Programs.Run(exe, DSCryptography.Encrypt(JsonConvert.SerializeObject(data)));
+            return DeviceStandIn.RunVendorHandler(data);
         }
 
-        /// <summary>Starts the device on 127.0.0.3:443 with a new self-signed certificate (cert.pem in dir).</summary>
-        private static DeviceStandIn StartDevice(string dir)
+        /// <summary>Starts the device on 127.0.0.3:443 with a new self-signed certificate (its cert.pem).</summary>
+        private static DeviceStandIn StartDevice(out string cert)
         {
-            var info = new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -subj /CN=127.0.0.3 -days 1 -keyout key.pem -out cert.pem")
-            {
-                WorkingDirectory = dir, UseShellExecute = false, RedirectStandardError = true,
-            };
-            using (var openssl = Process.Start(info))
-            {
-                openssl.StandardError.ReadToEnd();
-                openssl.WaitForExit();
-            }
+            string dir = DeviceStandIn.MakeCertificate("127.0.0.3");
+            cert = Path.Combine(dir, "cert.pem");
             return new DeviceStandIn("hp.py", "secret", Path.Combine(dir, "cert.pem"), Path.Combine(dir, "key.pem"));
         }
 
         [Fact]
         public void HPInstallThenRemove()
         {
-            string dir = Programs.TempDir(), cert = Path.Combine(dir, "cert.pem");
-            using (var hp = StartDevice(dir))
+            using (var hp = StartDevice(out string cert))
             {
                 Assert.StartsWith("{\"Result\":true,", Run("secret", true, File.ReadAllText(cert)).Output);
                 string installed = hp.WaitFor("\"changes\": 2");
@@ -50,7 +38,7 @@ namespace Backend.Tests
         [Fact]
         public void HPWrongPasswordFails()
         {
-            using (StartDevice(Programs.TempDir()))
+            using (StartDevice(out _))
             {
                 var (code, output) = Run("wrong", true);
                 Assert.Equal(255, code);

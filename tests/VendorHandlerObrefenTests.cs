@@ -1,6 +1,3 @@
-using System.IO;
-using AppReg.utils;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace Backend.Tests
@@ -12,8 +9,7 @@ namespace Backend.Tests
         {
             var data = new { v = 0, devaddr = "127.0.0.1:" + port, l = "admin", p = password, uuid = "u1", ip = "10.1.2.3", port_s = "8443",
                 vu = "obrefen", mu = "scan", Install = install };
-            string exe = Path.Combine(Programs.OutputDir("006_VendorHandler"), "VendorHandler.exe");
-            return Programs.Run(exe, DSCryptography.Encrypt(JsonConvert.SerializeObject(data)));
+            return DeviceStandIn.RunVendorHandler(data);
         }
 
         [Fact]

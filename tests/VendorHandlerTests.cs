@@ -1,23 +1,13 @@
-using System.IO;
-using AppReg.utils;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace Backend.Tests
 {
     public class VendorHandlerTests
     {
-        /// <summary>Runs VendorHandler.exe with the InstallData encrypted as its caller does.</summary>
-        private static (int ExitCode, string Output) Run(object data)
-        {
-            string exe = Path.Combine(Programs.OutputDir("006_VendorHandler"), "VendorHandler.exe");
-            return Programs.Run(exe, DSCryptography.Encrypt(JsonConvert.SerializeObject(data)));
-        }
-
         [Fact]
         public void UnknownVendorFails()
         {
-            var (code, output) = Run(new { v = -1, Install = true });
+            var (code, output) = DeviceStandIn.RunVendorHandler(new { v = -1, Install = true });
             Assert.Equal(255, code);
             Assert.StartsWith("{\"Result\":false,\"Message\":\"Nieznany rodzaj urządzenia NULL\"}", output);
         }
@@ -29,12 +19,12 @@ namespace Backend.Tests
             using (var canon = new DeviceStandIn("canon_scanfront.py", port, "secret"))
             {
                 var data = new { v = 3, devaddr = "127.0.0.1:" + port, p = "secret", ip = "10.1.2.3", port = "8080", vu = "scan", devid = "7", Install = true };
-                Assert.StartsWith("{\"Result\":true,", Run(data).Output);
+                Assert.StartsWith("{\"Result\":true,", DeviceStandIn.RunVendorHandler(data).Output);
                 string installed = canon.WaitFor("\"reboots\": 1");
                 Assert.Contains("\"externalserver\": \"1\"", installed);
                 Assert.Contains("\"serverurl\": \"http://10.1.2.3:8080/scan?id=7&\"", installed);
 
-                Assert.Equal(0, Run(new { v = 3, devaddr = "127.0.0.1:" + port, p = "secret", Install = false }).ExitCode);
+                Assert.Equal(0, DeviceStandIn.RunVendorHandler(new { v = 3, devaddr = "127.0.0.1:" + port, p = "secret", Install = false }).ExitCode);
                 Assert.Contains("\"externalserver\": \"0\"", canon.WaitFor("\"reboots\": 2"));
             }
         }
@@ -45,7 +35,7 @@ namespace Backend.Tests
             int port = Programs.FreePort();
             using (new DeviceStandIn("canon_scanfront.py", port, "secret"))
             {
-                var (code, output) = Run(new { v = 3, devaddr = "127.0.0.1:" + port, p = "wrong", Install = true });
+                var (code, output) = DeviceStandIn.RunVendorHandler(new { v = 3, devaddr = "127.0.0.1:" + port, p = "wrong", Install = true });
                 Assert.Equal(255, code);
                 Assert.StartsWith("{\"Result\":false,\"Message\":\"Nie udało się zalogować na urządzeniu: ErrorIllegalAccess\"}", output);
             }
