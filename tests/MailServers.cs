@@ -8,7 +8,8 @@ namespace Backend.Tests
 {
     /// <summary>
     /// Real mail servers on free 127.0.0.1 ports with their own files in a temp folder: dovecot (IMAP, user
-    /// "scan" with password "secret", Maildir) and aiosmtpd (SMTP, every mail delivered into the Maildir Smtp).
+    /// "scan" with password "secret", Maildir) and aiosmtpd (SMTP, every mail delivered into the Maildir Smtp; it
+    /// offers AUTH without requiring it, as a usual relay does, and refuses every login).
     /// </summary>
     public class MailServers : IDisposable
     {
@@ -65,7 +66,15 @@ service imap-login {{
             Process.Start("chmod", "777 " + Path.Combine(Dir, "home")).WaitForExit();
             dovecot = Start("/usr/sbin/dovecot", $"-F -c {Dir}/dovecot.conf");
             Smtp = Path.Combine(Dir, "smtp");
-            smtpd = Start("/usr/bin/python3", $"-m aiosmtpd -n -l 127.0.0.1:{SmtpPort} -c aiosmtpd.handlers.Mailbox {Smtp}");
+            File.WriteAllText(Path.Combine(Dir, "smtpd.py"), $@"import threading
+from aiosmtpd.controller import Controller
+from aiosmtpd.handlers import Mailbox
+from aiosmtpd.smtp import AuthResult
+Controller(Mailbox('{Smtp}'), hostname='127.0.0.1', port={SmtpPort},
+           authenticator=lambda *args: AuthResult(success=False), auth_require_tls=False).start()
+threading.Event().wait()
+");
+            smtpd = Start("/usr/bin/python3", Path.Combine(Dir, "smtpd.py"));
             WaitFor(ImapPort);
             WaitFor(SmtpPort);
         }

@@ -22,6 +22,7 @@ namespace Backend.Tests
         public void RestoreCreatesTheDatabaseThatUpdatesAndModulesBuildOn()
         {
             Assert.True(db.Restored);
+            Assert.Empty(db.RestoreErrors);
             Assert.True(NHelper.CheckVersion());
             Assert.True(DBRestore.UpdateDb());
             Assert.True(DBRestore.updateModule("xpressoffice"));

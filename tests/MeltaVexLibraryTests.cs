@@ -26,6 +26,7 @@ namespace Backend.Tests
             Assert.Equal("pl-PL", Messages.Culture.Name);
             Assert.Equal("Kopi", Messages.BTCopy);
             Assert.Equal("Project is not active", Messages.AuthProjectIsNotActive);
+            Assert.Equal("for black&white only", Messages.JLABackAndWhiteOnly);
             Assert.Equal("en-US", Languages.GetCulture("en").Name);
 
             Assert.Equal(new[] { "application/pdf", "application/x-pdf" }, FileTypes.GetMimeType(".PDF"));

@@ -122,7 +122,18 @@ namespace MeltaVex.License
         private static string CalculateMD5Hash(string input)
         {
             if (string.IsNullOrEmpty(input)) return "";
-            return Utils.MD5Ex.ComputeMd5String(Encoding.ASCII.GetBytes(input));
+            // step 1, calculate MD5 hash from input
+            MD5 md5 = System.Security.Cryptography.MD5.Create();
+            byte[] inputBytes = System.Text.Encoding.ASCII.GetBytes(input);
+            byte[] hash = md5.ComputeHash(inputBytes);
+
+            // step 2, convert byte array to hex string
+            StringBuilder sb = new StringBuilder();
+            for (int i = 0; i < hash.Length; i++)
+            {
+                sb.Append(hash[i].ToString("X2"));
+            }
+            return sb.ToString();
         }
     }
 }

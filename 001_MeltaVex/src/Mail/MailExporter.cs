@@ -28,15 +28,13 @@ namespace MeltaVex.Mail
 
                 if (!String.IsNullOrEmpty(_host))
                 {
-                    // The default credentials are replaced below when an explicit user name and
-                    // password are configured. They are set as Credentials, which is what
-                    // UseDefaultCredentials = true does; Mono does not implement that setter.
+                    // No credentials are set, so the client logs in only when an explicit user
+                    // name and password are configured below.
                     smtp = new SmtpClient()
                     {
                         Host = _host,
                         Port = _port,
                         EnableSsl = _ssl,
-                        Credentials = CredentialCache.DefaultNetworkCredentials,
                         DeliveryMethod = SmtpDeliveryMethod.Network,
                         Timeout = 20000
                     };

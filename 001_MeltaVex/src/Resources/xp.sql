@@ -1,6 +1,6 @@
 -- Schema of the system's database: the tables, sequences and keys of the maps under Maps/ and the
--- SQL functions the code calls. DBRestore.Restore runs it on a new, empty database; the setting rows
--- of ad_config are written afterwards by ConfigList.CheckAndUpdate.
+-- SQL functions the code calls. DBRestore.Restore runs it on a new, empty database. Of the setting rows
+-- of ad_config it holds only db_version, which UpdateDb reads; ConfigList.CheckAndUpdate writes the rest.
 
 create sequence public.ad_share_template_id_seq;
 create sequence public.ad_administrator_id_seq;
@@ -280,6 +280,9 @@ create table public.ad_config (
     additional_setting varchar,
     primary key (id)
 );
+
+insert into public.ad_config (id, value, value_default, name, label, readonly, visible, description, type, position, additional_setting)
+values (nextval('public.ad_config_id_seq'), '1.28', '1.28', 'db_version', 'Database version', true, true, 'The current version of the database', 0, 2, '');
 
 create table public.ad_device_notification (
     id int4 not null,
