@@ -21,11 +21,12 @@ namespace Backend.Tests
 
         public DatabaseFixture()
         {
+            var repository = LogManager.GetRepository(typeof(DBRestore).Assembly);
             var errors = new MemoryAppender { Threshold = Level.Error };
-            BasicConfigurator.Configure(LogManager.GetRepository(typeof(DBRestore).Assembly), errors);
+            BasicConfigurator.Configure(repository, errors);
             Restored = DBRestore.Restore();
             RestoreErrors = errors.GetEvents().Where(e => e.LoggerName == typeof(DBRestore).FullName).Select(e => e.RenderedMessage).ToArray();
-            LogManager.GetRepository(typeof(DBRestore).Assembly).ResetConfiguration();
+            repository.ResetConfiguration();
         }
     }
 

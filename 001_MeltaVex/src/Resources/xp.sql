@@ -604,24 +604,25 @@ $$ language sql stable;
 -- RuleValidationHelper: the job counters of one user or device since the start of the current
 -- period ('hour', 'day', 'week', 'month', 'quarter' or 'year'), for the job types listed in p_type
 -- (text such as '1, 99'). One row, read by position: id, a4bw, a4c, a3bw, a3c, ka3, ka4.
-create function public.get_user_job_counters(p_user int4, p_type text, p_period text)
-returns table (id int4, a4bw int8, a4c int8, a3bw int8, a3c int8, ka3 int8, ka4 int8) as $$
-    select p_user, coalesce(sum(b.a4bw), 0), coalesce(sum(b.a4c), 0), coalesce(sum(b.a3bw), 0),
+create function public.job_counters(p_user int4, p_device int4, p_type text, p_period text)
+returns table (a4bw int8, a4c int8, a3bw int8, a3c int8, ka3 int8, ka4 int8) as $$
+    select coalesce(sum(b.a4bw), 0), coalesce(sum(b.a4c), 0), coalesce(sum(b.a3bw), 0),
            coalesce(sum(b.a3c), 0), coalesce(sum(b.ka3), 0), coalesce(sum(b.ka4), 0)
     from public.rp_billing b
-    where b.id_user = p_user
+    where (p_user is null or b.id_user = p_user)
+      and (p_device is null or b.id_device = p_device)
       and b.type = any (string_to_array(replace(p_type, ' ', ''), ',')::int4[])
       and b.data >= date_trunc(p_period, now());
 $$ language sql stable;
 
+create function public.get_user_job_counters(p_user int4, p_type text, p_period text)
+returns table (id int4, a4bw int8, a4c int8, a3bw int8, a3c int8, ka3 int8, ka4 int8) as $$
+    select p_user, * from public.job_counters(p_user, null, p_type, p_period);
+$$ language sql stable;
+
 create function public.get_device_job_counters(p_device int4, p_type text, p_period text)
 returns table (id int4, a4bw int8, a4c int8, a3bw int8, a3c int8, ka3 int8, ka4 int8) as $$
-    select p_device, coalesce(sum(b.a4bw), 0), coalesce(sum(b.a4c), 0), coalesce(sum(b.a3bw), 0),
-           coalesce(sum(b.a3c), 0), coalesce(sum(b.ka3), 0), coalesce(sum(b.ka4), 0)
-    from public.rp_billing b
-    where b.id_device = p_device
-      and b.type = any (string_to_array(replace(p_type, ' ', ''), ',')::int4[])
-      and b.data >= date_trunc(p_period, now());
+    select p_device, * from public.job_counters(null, p_device, p_type, p_period);
 $$ language sql stable;
 
 -- RuleValidationHelper: what the user's or device's jobs cost since the start of the current period,
