@@ -66,7 +66,12 @@ namespace Backend.Tests
                     Directory.CreateDirectory(Path.Combine(jobs, job));
                 File.WriteAllText(Path.Combine(jobs, "19", "output_ocr.pdf"), "done before");
                 // The watcher has a job folder in view once it holds an inotify watch on it (jobs/ocr and the three jobs).
-                WaitFor(() => Directory.GetFiles($"/proc/{service.Id}/fdinfo").Sum(f => File.ReadLines(f).Count(l => l.StartsWith("inotify wd:"))) >= 4);
+                // A descriptor listed may be closed before it is read; it then holds no watch.
+                WaitFor(() => Directory.GetFiles($"/proc/{service.Id}/fdinfo").Sum(f =>
+                {
+                    try { return File.ReadLines(f).Count(l => l.StartsWith("inotify wd:")); }
+                    catch (IOException) { return 0; }
+                }) >= 4);
                 // One job at a time: the service holds one engine and is not made for jobs arriving together.
                 for (int i = 0; i < 3; i++)
                 {
