@@ -25,7 +25,7 @@ namespace Backend.Tests
 
             fe.Hash = string.Join(",", Enumerable.Repeat(1, 16));
             string wrong = Path.Combine(dir, "wrong.bin");
-            EncryptFile.Decrypt(crypted, wrong, fe);
+            Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => EncryptFile.Decrypt(crypted, wrong, fe));
             Assert.NotEqual(data, File.ReadAllBytes(wrong));
         }
     }

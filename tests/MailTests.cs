@@ -112,37 +112,39 @@ namespace Backend.Tests
                 imap.Connect("127.0.0.1", servers.ImapPort, false);
                 imap.Authenticate(MailServers.User, MailServers.Password);
                 var folder = imap.GetFolder(imap.PersonalNamespaces[0]).Create("Scans", true);
-                void Put(string from, string subject, string file, int days)
+                void Put(string from, string subject, string file, DateTimeOffset date)
                 {
                     var body = new BodyBuilder { TextBody = "scan" };
                     if (file != null)
                         body.Attachments.Add(file, new byte[] { 1, 2, 3 });
-                    var message = new MimeMessage { Subject = subject, Date = now.AddDays(days), Body = body.ToMessageBody() };
+                    var message = new MimeMessage { Subject = subject, Date = date, Body = body.ToMessageBody() };
                     message.From.Add(MailboxAddress.Parse(from));
                     message.To.Add(MailboxAddress.Parse("scan@localhost"));
                     folder.Append(new AppendRequest(message, MessageFlags.None, message.Date));
                 }
-                Put("anna@example.org", "old", "scan.pdf", -6);
-                Put("anna@example.org", "pdf", "scan.pdf", -4);
-                Put("anna@example.org", "jpg", "photo.jpg", -3);
-                Put("anna@example.org", "none", null, -2);
-                Put("eve@example.org", "unknown", "scan.pdf", -1);
+                Put("anna@example.org", "old", "scan.pdf", now.AddDays(-6));
+                Put("anna@example.org", "pdf", "scan.pdf", now.AddDays(-4));
+                // Sent an hour after the start, from five hours further west: its clock reads before the start.
+                Put("anna@example.org", "west", "scan.pdf", now.AddDays(-5).AddHours(1).ToOffset(now.Offset - TimeSpan.FromHours(5)));
+                Put("anna@example.org", "jpg", "photo.jpg", now.AddDays(-3));
+                Put("anna@example.org", "none", null, now.AddDays(-2));
+                Put("eve@example.org", "unknown", "scan.pdf", now.AddDays(-1));
 
                 var importer = new ImapImporter("127.0.0.1", servers.ImapPort, false, MailServers.User, MailServers.Password);
                 importer.SetFolder("Scans");
                 importer.StartDate = now.AddDays(-5).DateTime;
                 var mails = importer.GetMessages();
-                Assert.Equal(new[] { "pdf" }, mails.Select(m => m.Message.Subject));
+                Assert.Equal(new[] { "pdf", "west" }, mails.Select(m => m.Message.Subject));
                 Assert.Equal("anna", mails[0].User.Login);
 
-                Put("anna@example.org", "later", "scan.pdf", 0);
+                Put("anna@example.org", "later", "scan.pdf", now);
                 importer.LeaveMessagesOnServer = false;
                 Assert.Equal(new[] { "later" }, importer.GetMessages().Select(m => m.Message.Subject));
 
                 folder.Open(FolderAccess.ReadOnly);
                 var flags = folder.Fetch(0, -1, MessageSummaryItems.Envelope | MessageSummaryItems.Flags)
                     .Select(m => m.Envelope.Subject + ": " + m.Flags);
-                Assert.Equal("old: None; pdf: Seen; jpg: Seen; none: Seen; unknown: Seen, Deleted; later: Deleted", string.Join("; ", flags));
+                Assert.Equal("old: None; pdf: Seen; west: Seen; jpg: Seen; none: Seen; unknown: Seen, Deleted; later: Deleted", string.Join("; ", flags));
             }
         }
 
@@ -184,6 +186,17 @@ namespace Backend.Tests
                     Assert.NotEmpty(mailer.GetLastError());
                 }
             });
+
+            // An empty port leaves each client its default port; the client is still made.
+            AdConfig.Set("smtp_port", "");
+            WithEachExporter(() =>
+            {
+                using (var mailer = Mailer())
+                {
+                    mailer.Export("lost@localhost", "<p>lost</p>");
+                    Assert.NotEqual("SMTP connection is null", mailer.GetLastError());
+                }
+            });
         }
 
         [Fact]
@@ -203,6 +216,11 @@ namespace Backend.Tests
             Assert.Equal(MailRequestState.Sent, first.State);
             Assert.Single(Inbox("queued@localhost"));
             Assert.True(HasPdf(Inbox("async2@localhost").Single()));
+
+            // A completion handler that throws ends its task; the next Send still goes out.
+            await Assert.ThrowsAsync<InvalidOperationException>(() => AsyncMailer.Send(new MailRequest("thrown@localhost", "<p>thrown</p>") { Completed = (r, s) => throw new InvalidOperationException() }));
+            await AsyncMailer.Send(new MailRequest("after@localhost", "<p>after</p>"));
+            Assert.Single(Inbox("after@localhost"));
         }
 
         [Fact]

@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using MeltaVex;
 using MeltaVex.Config;
 using MeltaVex.Domain;
 using Xunit;
+using static Backend.Tests.MeltaVexDomainFilesTests;
 
 namespace Backend.Tests
 {
@@ -59,6 +62,61 @@ namespace Backend.Tests
             using (var session = NHelper.GetSession())
                 foreach (var entity in session.SessionFactory.GetAllClassMetadata().Keys)
                     session.CreateCriteria(entity).SetMaxResults(1).List();
+        }
+
+        [Fact]
+        public void SavedModelsTakeTheirIdsAndFailuresReachTheCaller()
+        {
+            var group = new AdUserGroup { Name = "saved twice", Active = true };
+            group.Save();
+            group.Save();
+            Assert.NotEqual(0, group.Id);
+            Assert.Equal(1, Model<AdUserGroup>.RowCount(x => x.Name == "saved twice"));
+
+            var batch = new List<Model<AdUserGroup>> { new AdUserGroup { Name = "batch", Active = true }, new AdUserGroup { Name = "batch", Active = true } };
+            Model<AdUserGroup>.Save(batch);
+            Model<AdUserGroup>.Save(batch);
+            Assert.DoesNotContain(0, batch.Select(x => x.Id));
+            Assert.Equal(2, Model<AdUserGroup>.RowCount(x => x.Name == "batch"));
+
+            // A group without its required name, and a template that a device still uses.
+            Assert.ThrowsAny<Exception>(() => new AdUserGroup { Active = true }.Save());
+            Assert.ThrowsAny<Exception>(() => Model<AdUserGroup>.Save(new List<Model<AdUserGroup>> { new AdUserGroup { Name = "kept out", Active = true }, new AdUserGroup() }));
+            Assert.ThrowsAny<Exception>(() => Model<AdUserGroup>.Create(new List<Model<AdUserGroup>> { new AdUserGroup { Name = "kept out", Active = true }, new AdUserGroup() }));
+            Assert.Equal(0, Model<AdUserGroup>.RowCount(x => x.Name == "kept out"));
+            var used = NewDevice("127.0.0.73");
+            Assert.ThrowsAny<Exception>(() => Model<AdTemplate>.Delete(new List<Model<AdTemplate>> { Model<AdTemplate>.FindUnique(x => x.Id == used.IdTemplate) }));
+        }
+
+        [Fact]
+        public void DeletesLeaveWhatOthersShareAndTemplateLinksLoad()
+        {
+            var user = NewUser("logged-in");
+            var device = NewDevice("127.0.0.71");
+            device.CurrentUser.Add(user);
+            device.Save();
+            Assert.True(Model<AdDevice>.Delete(Model<AdDevice>.FindUnique(x => x.Id == device.Id, CacheMode.Refresh)));
+            Assert.NotNull(Model<AdUser>.TryFindUnique(x => x.Id == user.Id, CacheMode.Refresh));
+
+            var watched = NewDevice("127.0.0.72");
+            var history = Model<AdSupplyHistory>.Create(new AdSupplyHistory { Device = watched, Date = DateTime.Now });
+            Assert.True(Model<AdSupplyHistory>.Delete(history));
+            Assert.NotNull(Model<AdDevice>.TryFindUnique(x => x.Id == watched.Id, CacheMode.Refresh));
+
+            var template = Model<AdShareTemplate>.Create(new AdShareTemplate { Name = "shared" });
+            var first = Model<AdPosition>.Create(new AdPosition { Name = "first", ShareTemplate = template });
+            Model<AdPosition>.Create(new AdPosition { Name = "second", ShareTemplate = template });
+            Assert.True(Model<AdPosition>.Delete(first));
+            Assert.NotNull(Model<AdShareTemplate>.TryFindUnique(x => x.Id == template.Id, CacheMode.Refresh));
+
+            // The first link row (id 1) names a template and a group made after others, so their ids differ from its own.
+            var linked = Model<AdShareTemplate>.Create(new AdShareTemplate { Name = "linked" });
+            var group = Model<AdUserGroup>.Create(new AdUserGroup { Name = "sharers", Active = true });
+            var link = Model<AdShareTemplateUserGroup>.Create(new AdShareTemplateUserGroup { IdUserGroup = group.Id, IdShareTemplate = linked.Id });
+            Assert.Equal(link.Id, Model<AdShareTemplate>.FindUnique(x => x.Id == linked.Id, CacheMode.Refresh).ShareTemplateUserGroup.Single().Id);
+            var loaded = Model<AdShareTemplateUserGroup>.FindUnique(x => x.Id == link.Id, CacheMode.Refresh);
+            Assert.Equal(linked.Id, loaded.AdShareTemplate.Single().Id);
+            Assert.Equal(group.Id, loaded.AdUserGroup.Single().Id);
         }
 
         [Fact]

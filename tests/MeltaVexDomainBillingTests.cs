@@ -68,6 +68,7 @@ namespace Backend.Tests
             Assert.False(PaperMedia.IsGreater(PaperMedia.MediaSizeType.A4Paper, PaperMedia.MediaSizeType.LetterPaper));
             Assert.Equal(PaperMedia.MediaSizeType.A4Paper, PaperMedia.MediaSize.CreateFromMM(212, 300).Type);
             Assert.Equal(PaperMedia.MediaSizeType.LetterPaper, PaperMedia.MediaSize.CreateFromInch(8.5f, 11).Type);
+            Assert.Equal(PaperMedia.MediaSizeType.DLEnvelope, PaperMedia.MediaSize.CreateFromInch(4.33f, 8.66f).Type);
             var odd = PaperMedia.MediaSize.CreateFromInch(11, 8.5f);
             Assert.Equal(PaperMedia.MediaSizeType.DefaultPapersize, odd.Type);
             Assert.Equal(279.4f, odd.Value.MM.Width, 3);

@@ -165,12 +165,19 @@ namespace Backend.Tests
             rule.checkSupplyParam(param("drum", 50, 100, 0));
             rule.checkSupplyParam(param("paper jam", 3, 0, 2));
             rule.checkSupplyParam(param("door open", 1, 0, 2));
+            rule.checkSupplyParam(param("waste", 3, 0, 0));
             var queued = rule.getMessage()[device.Id];
-            Assert.Equal(new[] { "toner 20 15 25", "toner 10 5 12", "drum 10 8 -1" },
+            Assert.Equal(new[] { "toner 20 15 25", "toner 10 5 12", "drum 10 8 -1", "waste 10 0 -1" },
                 queued[0].Select(x => x.Name + " " + x.Level + " " + x.PercentValue + " " + x.LastPercentValue));
             Assert.Equal(new[] { "tray 50 25" }, queued[1].Select(x => x.Name + " " + x.Level + " " + x.PercentValue));
             Assert.Equal(new[] { "paper jam" }, queued[2].Select(x => x.Name));
             Assert.Equal(new List<int> { 75, 50 }, rule.trayToLevels());
+
+            // Tray flag 1 alone is the 0% threshold: an emptied tray alerts.
+            var empty = new AdDeviceNotification { Tray = 1 };
+            empty.compareSupplyParam(param("tray", 1, 4, 1), param("tray", 0, 4, 1));
+            empty.checkSupplyParam(param("tray 2", 0, 4, 1));
+            Assert.Equal(new[] { "tray 0 0", "tray 2 0 0" }, empty.getMessage()[device.Id][1].Select(x => x.Name + " " + x.Level + " " + x.PercentValue));
 
             string html = rule.generateHtmlMessage("pl");
             foreach (string part in new[] { MeltaVex.Text.Messages.DeviceNotificationSystem, MeltaVex.Text.Messages.Supplies, MeltaVex.Text.Messages.Trays,

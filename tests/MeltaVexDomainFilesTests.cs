@@ -98,6 +98,7 @@ namespace Backend.Tests
             Assert.Equal(data, File.ReadAllBytes(found.GetFile()));
             Assert.Equal(file.Id, FwFile.GetFileByNameAndUser(name, user.Id).Id);
             Assert.Null(FwFile.GetFileByNameAndUser(name, user.Id + 1));
+            Assert.Null(FwFile.GetFileByNameAndUser(name, user.Id, skipNew: true));
             Assert.Equal(1, FwFile.CountUserFiles(user.Id));
 
             // The device must support A3, duplex and the page language; without a function list it prints anything.
@@ -117,6 +118,7 @@ namespace Backend.Tests
             Assert.False(File.Exists(file.Path));
             Assert.False(File.Exists(Path.Combine(Spooler(), "p1.png")));
             Assert.Equal((int)FileType.DELETE, FwFile.GetFileByName(name, CacheMode.Refresh).Type);
+            Assert.Equal(file.Id, FwFile.GetFileByNameAndUser(name, user.Id, CacheMode.Refresh, true).Id);
 
             // Without encryption the file is moved as it is.
             AdConfig.Set("encrypt_file", "0");
@@ -124,6 +126,10 @@ namespace Backend.Tests
             Assert.False(plain.PutFile(Write("in.pjl", data)));
             Assert.Equal(data, File.ReadAllBytes(plain.Path));
             Assert.Equal(data, File.ReadAllBytes(plain.GetFile()));
+            // A job with no images stored, and one whose image list came out empty.
+            Assert.Equal("", plain.GetImage(0));
+            plain.PutImage(new List<string>());
+            Assert.Null(plain.GetImageContent(0));
 
             Assert.True(FwFile.IsValidFileName("12_job.pjl"));
             Assert.False(FwFile.IsValidFileName("a_b_c.pjl"));

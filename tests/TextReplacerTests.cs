@@ -33,8 +33,8 @@ namespace Backend.Tests
 
             var (code, output) = Programs.Run(Exe, "-i in.txt -o out.txt " + parameters, dir);
 
-            // The error goes only to log4net, which the program never configures.
-            Assert.Equal(0, code);
+            // The error goes only to log4net, which the program never configures, and to the exit code.
+            Assert.Equal(1, code);
             Assert.Equal("", output);
             Assert.False(File.Exists(Path.Combine(dir, "out.txt")));
         }

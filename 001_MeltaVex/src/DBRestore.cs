@@ -50,7 +50,8 @@ namespace MeltaVex
                 var cmd = new NpgsqlCommand(sql, connection);
                 cmd.ExecuteNonQuery();
                 connection.Close();
-                UpdateDb();
+                if (!UpdateDb())
+                    return false;
                 MeltaVex.Config.ConfigList.CheckAndUpdate();
                 return true;
             }
@@ -67,7 +68,7 @@ namespace MeltaVex
         }
         public static void CreateDb(string dbName)
         {
-            NpgsqlConnection connection = GetConnection("postgres");
+            using NpgsqlConnection connection = GetConnection("postgres");
             try
             {
                 var dropCmd = new NpgsqlCommand("DROP DATABASE " + dbName + ";", connection);
@@ -83,7 +84,7 @@ namespace MeltaVex
         }
         public static bool UpdateDb()
         {
-            NpgsqlConnection connection = GetConnection();
+            using NpgsqlConnection connection = GetConnection();
             var transaction = connection.BeginTransaction();
             try
             {
@@ -93,8 +94,9 @@ namespace MeltaVex
                 Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
                 var version = assembly.GetName().Version;
                 log.Info("Current version: " + version.Major + "." + version.Minor);
-                var toUpdateList = assembly.GetManifestResourceNames().Where(x => x.Contains("update")).ToList();
-                toUpdateList.Sort();
+                // Scripts run in the order of their versions, so 1.9 comes before 1.10.
+                var toUpdateList = assembly.GetManifestResourceNames().Where(x => x.Contains("update"))
+                    .OrderBy(x => { Match v = Regex.Match(x, "update_([0-9\\.]+).sql$", RegexOptions.IgnoreCase); return v.Success ? new Version(v.Groups[1].Value) : new Version(); }).ToList();
                 foreach (var resource in toUpdateList)
                 {
                     Match m = Regex.Match(resource, "MeltaVex.Resources.update_([0-9\\.]+).sql$", RegexOptions.IgnoreCase);
@@ -138,7 +140,7 @@ namespace MeltaVex
         }
         public static bool updateModule(string module)
         {
-            NpgsqlConnection connection = GetConnection();
+            using NpgsqlConnection connection = GetConnection();
             var transaction = connection.BeginTransaction();
             try
             {
@@ -158,7 +160,8 @@ namespace MeltaVex
             }
             catch (Exception e)
             {
-                transaction.Rollback();
+                if (!transaction.IsCompleted)
+                    transaction.Rollback();
                 if (connection != null)
                 {
                     connection.Close();

@@ -59,21 +59,21 @@ namespace MeltaVex
                 {
                     session.BeginTransaction();
                     // Merge copies this object's state onto the session's persistent instance and
-                    // returns that instance. This object itself stays detached.
-                    session.Merge(this);
+                    // returns that instance. This object itself stays detached, but takes its Id.
+                    Id = session.Merge(this).Id;
                     session.Transaction.Commit();
                     if (LogEnabled)
                         log.Debug(string.Format("Saved {0} {1}", typeof(T).Name, this.ToString()));
                 }
                 catch (Exception ex)
                 {
-                    // Failures are logged and rolled back but not rethrown, so the caller cannot
-                    // tell that the save failed.
+                    // Failures are logged, rolled back and rethrown.
                     log.Error(ex);
                     if (session.Transaction != null && session.Transaction.IsActive)
                     {
                         session.Transaction.Rollback();
                     }
+                    throw;
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace MeltaVex
                         session_thread.BeginTransaction();
                         foreach (Model<T> m in models)
                         {
-                            session_thread.Merge(m);
+                            m.Id = session_thread.Merge(m).Id;
                         }
                         session_thread.Transaction.Commit();
                         if (LogEnabled)
@@ -106,8 +106,9 @@ namespace MeltaVex
                         log.Error(string.Format("Unable to save collection of {0}\n{1}", typeof(T).Name, ex));
 
                         // One failing item rolls back the entire batch, and nothing from it is
-                        // kept. The error is logged, not rethrown.
+                        // kept. The error is logged and rethrown.
                         session_thread.Transaction.Rollback();
+                        throw;
                     }
                 } 
             }
@@ -181,6 +182,7 @@ namespace MeltaVex
                         log.Error(string.Format("Unable to create collection of {0}\n{1}", typeof(T).Name, ex));
 
                         session_thread.Transaction.Rollback();
+                        throw;
                     }
                 }
             }
@@ -242,6 +244,7 @@ namespace MeltaVex
                         log.Error(string.Format("Unable to delete collection of {0}\n{1}", typeof(T).Name, ex));
 
                         session_thread.Transaction.Rollback();
+                        throw;
                     }
                 }
             }

@@ -43,11 +43,13 @@ namespace MeltaVex
             get
             {
                 // The first access builds the instance with the default 10 attempts and
-                // second-level cache on; there is no locking, so two threads arriving together can
-                // each build a factory.
+                // second-level cache on; the lock lets only one of two threads arriving together
+                // build a factory.
                 if (notLazy == null)
                 {
-                    Init();
+                    lock (log)
+                        if (notLazy == null)
+                            Init();
                 }
                 return notLazy;
             }
@@ -182,7 +184,7 @@ namespace MeltaVex
                 // false.
                 if (throwExc)
                 {
-                    throw ex;
+                    throw;
                 }
             }
             return output;

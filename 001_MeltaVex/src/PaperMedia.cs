@@ -249,7 +249,7 @@ namespace MeltaVex
             { MediaSizeType.JB6Paper, new MediaSizeWH(128,182) },
             { MediaSizeType.JIS8KPaper, new MediaSizeWH(267,388) },
             { MediaSizeType.JIS16KPaper, new MediaSizeWH(194,267) },
-            { MediaSizeType.JISExecPaper, new MediaSizeWH(0,0 ) },
+            { MediaSizeType.JISExecPaper, new MediaSizeWH(216,330) },
             { MediaSizeType.DefaultPapersize, new MediaSizeWH(DefaultPapersizeWidth, DefaultPapersizeHeight) }
         };
 
@@ -264,7 +264,7 @@ namespace MeltaVex
             { MediaSizeType.COM10Envelope, new MediaSizeWH(4.1f, 9.5f) },
             { MediaSizeType.MonarchEnvelope, new MediaSizeWH(3.9f, 7.5f) },
             { MediaSizeType.C5Envelope, new MediaSizeWH(6.4f, 9) },
-            { MediaSizeType.DLEnvelope, new MediaSizeWH(4.33f, 9.67f) },
+            { MediaSizeType.DLEnvelope, new MediaSizeWH(4.33f, 8.66f) },
             { MediaSizeType.JB4Paper, new MediaSizeWH(10.12f, 14.33f) },
             { MediaSizeType.JB5Paper, new MediaSizeWH(7.17f, 10.12f) },
             { MediaSizeType.B5Envelope, new MediaSizeWH(6.9f, 9.8f) },
@@ -276,7 +276,7 @@ namespace MeltaVex
             { MediaSizeType.JB6Paper, new MediaSizeWH(5.04f, 7.17f) },
             { MediaSizeType.JIS8KPaper, new MediaSizeWH(10.5f, 15.25f) },
             { MediaSizeType.JIS16KPaper, new MediaSizeWH(7.67f, 10.5f) },
-            { MediaSizeType.JISExecPaper, new MediaSizeWH(0, 0) },
+            { MediaSizeType.JISExecPaper, new MediaSizeWH(8.5f, 13) },
             { MediaSizeType.DefaultPapersize, new MediaSizeWH(DefaultPapersizeWidthInch, DefaultPapersizeHeightInch) }
         };
 

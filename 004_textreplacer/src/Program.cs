@@ -98,9 +98,10 @@ namespace textreplacer
                     }
                     catch (Exception e)
                     {
-                        // Errors go only to the log and the process still exits normally, with
-                        // "Finished copying" never printed.
+                        // Errors go only to the log, "Finished copying" is never printed and the
+                        // process exits with 1.
                         log.Error(e.ToString());
+                        Environment.ExitCode = 1;
                     }
 
                 });

@@ -43,7 +43,7 @@ namespace MeltaVex.Config {
 			{ "jobdelete.async.threads", "8" },
 			{ "JobLimitsAPIUrl", "/JobLimitsService" },
 			{ "AuthUrl", "/AuthService" },
-			{ "SslProtocols", "Ssl3|Tls" },
+			{ "SslProtocols", "Tls12" },
 			{ "PostgreSQLBinPath", "..\\PostgreSQL\\bin" },
 			{ "specialModule", "false" },
 			{ "obrefen.auth.addEmail", "true" },

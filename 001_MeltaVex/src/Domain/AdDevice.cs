@@ -130,7 +130,7 @@ namespace MeltaVex.Domain
 
 			try
 			{
-				var p = new Ping();
+				using var p = new Ping();
 				var reply = p.Send(IpAddress);
 				log.Debug(string.Format("Ping sent to {0} ansewered {1}", ToString(), reply.Status.ToString()));
 

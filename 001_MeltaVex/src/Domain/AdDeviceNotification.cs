@@ -83,7 +83,7 @@ namespace MeltaVex.Domain
                     lev = s.Current;
                 }
             }
-            else if ((s.Type == 0 && Supply > 0) || (s.Type == 1 && Tray > 1)) // if it is supply or tray
+            else if ((s.Type == 0 && Supply > 0) || (s.Type == 1 && Tray > 0)) // if it is supply or tray
             {
                 per = s.GetPercent();
 
@@ -149,7 +149,7 @@ namespace MeltaVex.Domain
             int lev = -1;
             int per = 0;
             int oldper = 0;
-            if ((s.Type == 0 && Supply > 0) || (s.Type == 1 && Tray > 1)) // if it is supply or tray
+            if ((s.Type == 0 && Supply > 0) || (s.Type == 1 && Tray > 0)) // if it is supply or tray
             {
                 List<int> levelsList = new List<int> { 0 };
                 if (s.Type == 0)

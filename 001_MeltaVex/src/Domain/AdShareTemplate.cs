@@ -135,6 +135,7 @@ namespace MeltaVex.Domain
 
 				AdParameter.Create(param);
 				param.AdRelationToShareTemplate(Id);
+				AdParameters.Add(param);
 			}
 
 			param.Value = value;
@@ -143,8 +144,8 @@ namespace MeltaVex.Domain
 
 		/// <summary>
 		/// "%ji" is replaced first so its "%j" is not seen as a single-letter token. Example at
-		/// 14:05:09: "%H%M%S" gives "1459" with no zero padding; %D and %T follow the current
-		/// culture.
+		/// 14:05:09: "%H%M%S" gives "140509", month and day are also two digits; %D and %T follow
+		/// the current culture.
 		/// </summary>
 		private string GetDynamicDate(int id, string text)
 		{
@@ -159,11 +160,11 @@ namespace MeltaVex.Domain
 				{ "D", DateTime.Now.ToShortDateString() },
                 { "T", DateTime.Now.ToShortTimeString().Replace(":", "") },
                 { "Y", DateTime.Now.Year.ToString()  },
-                { "m", DateTime.Now.Month.ToString() },
-                { "d", DateTime.Now.Day.ToString() },
-                { "H", DateTime.Now.Hour.ToString() },
-                { "M", DateTime.Now.Minute.ToString() },
-                { "S", DateTime.Now.Second.ToString() }
+                { "m", DateTime.Now.Month.ToString("00") },
+                { "d", DateTime.Now.Day.ToString("00") },
+                { "H", DateTime.Now.Hour.ToString("00") },
+                { "M", DateTime.Now.Minute.ToString("00") },
+                { "S", DateTime.Now.Second.ToString("00") }
 			};
 
 			return r.Replace(

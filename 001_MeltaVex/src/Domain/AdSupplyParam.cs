@@ -21,17 +21,16 @@ namespace MeltaVex.Domain
 		public virtual AdSupply Supply { get; set; }
 
 		/// <summary>
-		/// Rounds up, e.g. 3 of 8 gives 38. With Maximal 0 the double result is infinity or NaN,
-		/// and the int cast does not give a meaningful percent.
+		/// Rounds up, e.g. 3 of 8 gives 38. With Maximal 0 the percent is 0.
 		/// </summary>
 		public virtual int GetPercent()
 		{
-			return (int)Math.Ceiling((double)Current / Maximal * 100);
+			return Maximal == 0 ? 0 : (int)Math.Ceiling((double)Current / Maximal * 100);
 		}
 
 		public virtual int GetOldPercent()
 		{
-			return (int)Math.Ceiling((double)OldCurrent / OldMaximal * 100);
+			return OldMaximal == 0 ? 0 : (int)Math.Ceiling((double)OldCurrent / OldMaximal * 100);
 		}
 	}
 }

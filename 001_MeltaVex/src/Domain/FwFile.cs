@@ -184,6 +184,7 @@ namespace MeltaVex.Domain
                         if (File.Exists(spoolerPath))
                             destFileList.Add(System.IO.Path.GetFileName(spoolerPath));
                     }
+                    cryption = true;
                 }
             }
             else
@@ -220,7 +221,7 @@ namespace MeltaVex.Domain
         /// </summary>
         public virtual string GetImage(int i)
         {
-            List<string> list = this.PathImage.Split(';').ToList<string>();
+            List<string> list = (this.PathImage ?? string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
             if (list.Count > i)
             {
                 string filePath;
@@ -251,7 +252,7 @@ namespace MeltaVex.Domain
         /// </summary>
         public virtual byte[] GetImageContent(int i)
         {
-            List<string> list = this.PathImage.Split(';').ToList<string>();
+            List<string> list = (this.PathImage ?? string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList<string>();
             byte[] result = null;
             if (list.Count > i)
             {
@@ -264,7 +265,7 @@ namespace MeltaVex.Domain
                 else
                 {
                     log.Info("Decrypt file to stream");
-                    FileStream FileDest = new FileStream(System.IO.Path.Combine(SpoolerHelper.SpoolerDirectory, list[i]), FileMode.Open);
+                    using FileStream FileDest = new FileStream(System.IO.Path.Combine(SpoolerHelper.SpoolerDirectory, list[i]), FileMode.Open);
                     MemoryStream memory = new MemoryStream();
                     EncryptFile.DecryptStream(FileDest, memory, this.Encrypt);
                     FileDest.Close();
@@ -413,7 +414,7 @@ namespace MeltaVex.Domain
                 using (ISession session = NHelper.GetSession())
                 {
                     ICriteria crit = session.CreateCriteria<FwFile>();
-                    crit = addSearchCriteria(crit, Filename, cacheMode).Add(Restrictions.Eq("UserId", UserId));
+                    crit = addSearchCriteria(crit, Filename, cacheMode, skipNew).Add(Restrictions.Eq("UserId", UserId));
                     file = crit.UniqueResult<FwFile>();
                 }
             }

@@ -113,34 +113,44 @@ namespace MeltaVex.Mail
 
                 sendingTask = new Task(() =>
                 {
-                    using (MailExp mail = MailExp.GetMailExp())
+                    try
                     {
-                        int sent = 0, failed = 0;
-                        MailRequest current;
-                        // The loop drains the bag until it is empty. ConcurrentBag keeps no order,
-                        // so mails may go out in any order.
-                        while (Mails.TryTake(out current))
+                        using (MailExp mail = MailExp.GetMailExp())
                         {
-                            bool success;
-                            if (current.HasAttachments)
-                                success = mail.Export(current.Recipents, current.Body, current.Attachments);
-                            else
-                                success = mail.Export(current.Recipents, current.Body);
+                            int sent = 0, failed = 0;
+                            MailRequest current;
+                            // The loop drains the bag until it is empty. ConcurrentBag keeps no order,
+                            // so mails may go out in any order.
+                            while (Mails.TryTake(out current))
+                            {
+                                bool success;
+                                if (current.HasAttachments)
+                                    success = mail.Export(current.Recipents, current.Body, current.Attachments);
+                                else
+                                    success = mail.Export(current.Recipents, current.Body);
 
-                            current.OnComplete(success);
+                                current.OnComplete(success);
 
-                            // A failed request that still has retries is put back into the same
-                            // bag, so it is tried again within this same pass.
-                            if (!success && current.Retries > 0)
-                                Mails.Add(current);
+                                // A failed request that still has retries is put back into the same
+                                // bag, so it is tried again within this same pass.
+                                if (!success && current.Retries > 0)
+                                    Mails.Add(current);
 
-                            if (success) sent++;
-                            else failed++;
+                                if (success) sent++;
+                                else failed++;
+                            }
+                            log.Info($"Completed sending {sent} mails, failed {failed} times");
                         }
-                        log.Info($"Completed sending {sent} mails, failed {failed} times");
-                        // Reset comes after the loop, so a later Send call can start a new task.
+                    }
+                    finally
+                    {
+                        // Reset comes after the loop, also when it throws, so a later Send call can
+                        // start a new task.
                         IsRunning.Reset();
                     }
+                    // A request added after the loop found the bag empty is sent by a new task.
+                    if (Mails.Count > 0)
+                        send();
                 });
                 sendingTask.Start();
             }
@@ -149,8 +159,8 @@ namespace MeltaVex.Mail
                 log.Debug($"Already sending emails");
             }
             // If the first call to send finds the flag already taken, sendingTask can still be
-            // null here.
-            return sendingTask;
+            // null here; its requests are taken by the task being started.
+            return sendingTask ?? Task.FromResult<int>(0);
         }
     }
 }

@@ -200,16 +200,17 @@ namespace MeltaVex.Mail
                         DateTimeOffset res = DateTimeOffset.MinValue;
                         if (MimeKit.Utils.DateUtils.TryParse(date, out res))
                         {
+                            // Dates are compared in local time, whatever offset the header gives.
                             // The comparison is strict. A message dated exactly at StartDate is
                             // skipped, so the last message of the previous run is not collected
                             // twice.
-                            if (res.DateTime > StartDate)
+                            if (res.LocalDateTime > StartDate)
                             {
                                 startDateMatch = true;
                             }
                             // Unparsable or missing dates do not move this value.
-                            if (lastDate < res.DateTime)
-                                lastDate = res.DateTime;
+                            if (lastDate < res.LocalDateTime)
+                                lastDate = res.LocalDateTime;
                         }
                         else
                             log.Debug("Cannot parse date in format " + date);

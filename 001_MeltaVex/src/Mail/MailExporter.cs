@@ -33,11 +33,13 @@ namespace MeltaVex.Mail
                     smtp = new SmtpClient()
                     {
                         Host = _host,
-                        Port = _port,
                         EnableSsl = _ssl,
                         DeliveryMethod = SmtpDeliveryMethod.Network,
                         Timeout = 20000
                     };
+                    // An empty port setting (0) keeps the client's default port.
+                    if (_port > 0)
+                        smtp.Port = _port;
 
                     if (!string.IsNullOrEmpty(this._username) && !string.IsNullOrEmpty(this._password))
                     {
@@ -72,8 +74,9 @@ namespace MeltaVex.Mail
 
             try
             {
-                // With SendFromSelf, the first recipient is also the sender.
-                MailAddress from = SendFromSelf ? new MailAddress(address[0], address[0]) : new MailAddress(_from, _from);
+                // With SendFromSelf, the first recipient is also the sender; else FromAddress, when
+                // set, takes precedence over the configured sender.
+                MailAddress from = SendFromSelf ? new MailAddress(address[0], address[0]) : !string.IsNullOrEmpty(FromAddress) ? new MailAddress(FromAddress, FromAddress) : new MailAddress(_from, _from);
 
                 string msgsubject = !String.IsNullOrEmpty(subject) ? subject : this.subject;
                 msgsubject += subject2;

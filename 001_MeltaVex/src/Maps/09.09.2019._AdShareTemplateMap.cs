@@ -115,7 +115,7 @@ namespace MeltaVex.Maps
             }, map => map.ManyToMany(p => p.Column("id_user_group")));
             Bag(x => x.ShareTemplateUserGroup, colmap =>
             {
-                colmap.Key(x => x.Column(""));
+                colmap.Key(x => x.Column("id_share_template"));
                 colmap.Inverse(true);
             }, map => map.OneToMany());
             // Insert and update are off because id_template is already written by IdTemplate;

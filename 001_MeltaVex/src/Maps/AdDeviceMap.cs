@@ -172,8 +172,8 @@ namespace MeltaVex.Maps
                      collectionMapping =>
                      {
                          collectionMapping.Table("ad_login");
-                         // Cascade.All also saves the linked users when the device is saved.
-                         collectionMapping.Cascade(Cascade.All);
+                         // Saves, not deletes, carry on to the linked users when the device is saved.
+                         collectionMapping.Cascade(Cascade.All.Exclude(Cascade.Remove));
                          collectionMapping.Key(k => k.Column("id_device"));
                          collectionMapping.Lazy(CollectionLazy.NoLazy);
                      },

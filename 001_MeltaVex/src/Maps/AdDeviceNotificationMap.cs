@@ -37,9 +37,8 @@ namespace MeltaVex.Maps
             Bag(x => x.User, collectionMapping =>
             {
                 collectionMapping.Table("ad_device_notification_user");
-                // Cascade.All also carries saves and deletes on to the linked users and groups
-                // themselves, not just the link rows.
-                collectionMapping.Cascade(Cascade.All);
+                // Saves, not deletes, carry on to the linked users and groups themselves.
+                collectionMapping.Cascade(Cascade.All.Exclude(Cascade.Remove));
                 // Inverse means this side does not write the link table; links persist only when
                 // the other side's collection is updated.
                 collectionMapping.Inverse(true);
@@ -51,7 +50,7 @@ namespace MeltaVex.Maps
             Bag(x => x.DeviceGroup, collectionMapping =>
             {
                 collectionMapping.Table("ad_device_notification_device_group");
-                collectionMapping.Cascade(Cascade.All);
+                collectionMapping.Cascade(Cascade.All.Exclude(Cascade.Remove));
                 collectionMapping.Inverse(true);
                 collectionMapping.Key(k => k.Column(("id_device_notification")));
             }, map =>

@@ -24,9 +24,9 @@ namespace MeltaVex.Maps
                 x.Column("id_share_template");
                 x.Update(true);
                 x.Insert(true);
-                // Cascade DeleteOrphans on a many-to-one reaches the template when a position is
-                // deleted, even if other positions share it.
-                x.Cascade(Cascade.DeleteOrphans);
+                // Nothing cascades to the template, so deleting a position leaves it to the other
+                // positions that share it.
+                x.Cascade(Cascade.None);
                 x.NotNullable(true);
                 x.Fetch(FetchKind.Join);
             });

@@ -34,9 +34,10 @@ namespace MeltaVex.Maps
                 map.NotNullable(true);
             });
 
+            // Each bag holds the one row whose id is the link's own column.
             Bag(x => x.AdShareTemplate, colmap =>
             {
-                colmap.Key(x => x.Column(""));
+                colmap.Key(x => { x.Column("id"); x.PropertyRef(y => y.IdShareTemplate); });
                 colmap.Inverse(true);
             },
              map => map.OneToMany()
@@ -44,7 +45,7 @@ namespace MeltaVex.Maps
 
             Bag(x => x.AdUserGroup, colmap =>
             {
-                colmap.Key(x => x.Column(""));
+                colmap.Key(x => { x.Column("id"); x.PropertyRef(y => y.IdUserGroup); });
                 colmap.Inverse(true);
             },
              map => map.OneToMany()

@@ -25,14 +25,14 @@ namespace MeltaVex.Maps
             Property<short>(x => x.Type, map => { map.NotNullable(true); map.Column(col => { col.Name("type"); col.Default(0); }); });
             Property<DateTime>(x => x.Date, map => { map.NotNullable(true); map.Column(col => { col.Name("date"); }); });
 
-            // Every history row must point to a device; DeleteOrphans cascades a delete through
-            // this reference, not just a save.
+            // Every history row must point to a device; nothing cascades through this reference,
+            // so deleting a row leaves its device.
             ManyToOne<AdDevice>(x => x.Device, x =>
             {
                 x.Column("id_device");
                 x.Update(true);
                 x.Insert(true);
-                x.Cascade(Cascade.DeleteOrphans);
+                x.Cascade(Cascade.None);
                 x.NotNullable(true);
                 x.Fetch(FetchKind.Join);
             });

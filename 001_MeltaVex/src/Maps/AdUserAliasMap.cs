@@ -21,10 +21,9 @@ namespace MeltaVex.Maps
             ManyToOne(x => x.User, x =>
             {
                 x.Column("id_ad_user");
-                // Insert and Update are false, so assigning User never writes id_ad_user; the
-                // column has to be set elsewhere, and this reference is read-only.
-                x.Update(false);
-                x.Insert(false);
+                // Assigning User writes id_ad_user.
+                x.Update(true);
+                x.Insert(true);
                 // The user is loaded with a join in the same query as the alias.
                 x.Fetch(FetchKind.Join);
             });

@@ -30,8 +30,8 @@ namespace MeltaVex.Utils
 
                 using (CipherContext cipherContext = new CipherContext(_cipher))
                 {
-                    FileStream fsInput = new FileStream(inputFile, FileMode.Open);
-                    FileStream fsOutput = new FileStream(outputFile, FileMode.Create);
+                    using FileStream fsInput = new FileStream(inputFile, FileMode.Open);
+                    using FileStream fsOutput = new FileStream(outputFile, FileMode.Create);
 
                     byte[] buffer = new Byte[8096];
                     int bytesRead;
@@ -70,8 +70,8 @@ namespace MeltaVex.Utils
 
         public static void Decrypt(string inputFile, string outputFile, FwEncrypt fe)
         {
-            FileStream fsInput = new FileStream(inputFile, FileMode.Open);
-            FileStream fsOutput = new FileStream(outputFile, FileMode.Create);
+            using FileStream fsInput = new FileStream(inputFile, FileMode.Open);
+            using FileStream fsOutput = new FileStream(outputFile, FileMode.Create);
             DecryptStream(fsInput, fsOutput, fe);
             fsOutput.Close();
             fsInput.Close();
@@ -108,6 +108,7 @@ namespace MeltaVex.Utils
             catch (Exception e)
             {
                 log.Error(e);
+                throw;
             }
         }
     }
