@@ -72,13 +72,16 @@ namespace Backend.Tests
                     try { return File.ReadLines(f).Count(l => l.StartsWith("inotify wd:")); }
                     catch (IOException) { return 0; }
                 }) >= 4);
-                // One job at a time: the service holds one engine and is not made for jobs arriving together.
+                // One job at a time, so the reports come in the jobs' order.
                 for (int i = 0; i < 3; i++)
                 {
-                    // Written beside and moved in whole, as the service starts on the file's creation.
-                    string written = Path.Combine(app, "output.pdf");
-                    File.WriteAllText(written, "%PDF-1.4 job " + (17 + i));
-                    File.Move(written, Path.Combine(jobs, (17 + i).ToString(), "output.pdf"));
+                    // Written into the job folder in pieces, as a copy of a large file arrives.
+                    using (var written = new StreamWriter(Path.Combine(jobs, (17 + i).ToString(), "output.pdf")) { AutoFlush = true })
+                        foreach (string piece in new[] { "%PDF-1.4", " job", " " + (17 + i) })
+                        {
+                            written.Write(piece);
+                            Thread.Sleep(300);
+                        }
                     WaitFor(() => File.Exists(calls) && File.ReadAllLines(calls).Length == i + 1);
                 }
             }

@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Diagnostics;
 using System.IO;
 using System.ServiceProcess;
+using System.Threading;
 using FREngine;
 
 
@@ -23,6 +24,8 @@ namespace OcrService
         private EngineLoader engineLoader = null; // Abbyy uses old 32-bit COM so we need to work around memory limits
 
         private EventLog eventLog;
+
+        private readonly object jobLock = new object(); // Held while a job runs, so OnStop waits for it
 
         private readonly static ILog log = LogManager.GetLogger(
             System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
@@ -87,14 +90,18 @@ namespace OcrService
 
         protected override void OnStop()
         {
-            // Disposing the watcher stops new events before the engine is unloaded.
+            // Disposing the watcher stops new events; a running job is waited for before the engine
+            // is unloaded.
             fsw?.Dispose();
-            UnloadEngine();
+            lock (jobLock)
+            {
+                UnloadEngine();
+            }
         }
 
         private void OnError(object sender, ErrorEventArgs e)
         {
-            log.Error("Watcher error: " + e.ToString());
+            log.Error("Watcher error: " + e.GetException());
         }
 
         /// <summary>
@@ -116,13 +123,16 @@ namespace OcrService
 
                 // A failed job is still reported, just without an output path, so the application
                 // learns of both outcomes.
-                if (Process(e.FullPath, outputFile, jobId))
+                lock (jobLock)
                 {
-                    SaveDocument(jobId, outputFile);
-                }
-                else
-                {
-                    SaveDocument(jobId);
+                    if (Process(e.FullPath, outputFile, jobId))
+                    {
+                        SaveDocument(jobId, outputFile);
+                    }
+                    else
+                    {
+                        SaveDocument(jobId);
+                    }
                 }
             }
             catch (Exception ex)
@@ -152,6 +162,12 @@ namespace OcrService
                 {
                     log.Info("Output file already exists, skipping");
                     return true; // No use of continuing
+                }
+                // The file is created before it is copied in whole, so wait until its size holds
+                // still for a second before handing it to the engine.
+                for (long size = -1; size != new FileInfo(inputFile).Length; Thread.Sleep(1000))
+                {
+                    size = new FileInfo(inputFile).Length;
                 }
             }
             catch (Exception ex)
@@ -226,7 +242,7 @@ namespace OcrService
                     parameters = parameters + $" \"{outputFile}\"";
                 }
 
-                var process = new Process
+                using (var process = new Process
                 {
                     StartInfo =
                             {
@@ -235,8 +251,10 @@ namespace OcrService
                                 Arguments = parameters,
                                 CreateNoWindow = true
                             }
-                };
-                process.Start();
+                })
+                {
+                    process.Start();
+                }
             }
             catch (Exception ex)
             {
