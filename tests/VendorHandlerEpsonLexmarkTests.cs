@@ -47,7 +47,8 @@ namespace Backend.Tests
             }
         }
 
-        /// <summary>Lexmark install, Sharp-with-Lexmark install over it (the old app is deleted first), remove.</summary>
+        /// <summary>Lexmark install, Sharp-with-Lexmark install over it (the old app is deleted first), remove. The device
+        /// answers the settings update with an empty text body, and its setting with spaces in the value stays.</summary>
         [Fact]
         public void LexmarkInstallReinstallRemove()
         {
@@ -60,6 +61,7 @@ namespace Backend.Tests
                 string installed = lexmark.WaitFor("scan?id=7");
                 Assert.Contains("\"esf.xpressscan.settings.url\": \"\\\"https://10.1.2.3:8443/scan?id=7\\\"\"", installed);
                 Assert.Contains("\"esf.xpressscan.settings.CACert\": \"\\\"Q0VSVA==\\\"\"", installed);
+                Assert.Contains("\"esf.xpressscan.settings.title\": \"\\\"Scan to server\\\"\"", installed);
                 lexmark.WaitFor("\"sessions\": 0}");
 
                 var sharp = new { v = 8, devaddr, l = "admin", p = "secret", ip = "10.1.2.3", port_s = "8443", vu = "scan", devid = "8", Install = true };

@@ -6,9 +6,10 @@ Usage: lexmark.py PORT LOGIN PASSWORD CERT_FILE KEY_FILE
 Under /webservices: POST /auth/session (form grant_type=password, username, password) gives a bearer
 token, DELETE /auth/session ends it; every /esf request needs a live token. GET /esf/apps lists the apps,
 POST /esf/apps installs the package sent as multipart part NAME.fls as app NAME (with the setting
-esf.version.NAME), DELETE /esf/apps/NAME removes it, GET and POST /esf/apps/NAME/settings read and
-replace its settings as text lines "key value". Errors are {"error": {code, message, reason}}; every
-other reply is JSON too, except the settings text. Prints "listening" once it listens and then its state
+esf.version.NAME and esf.NAME.settings.title "Scan to server"), DELETE /esf/apps/NAME removes it,
+GET and POST /esf/apps/NAME/settings read and replace its settings as text lines "key value" (the POST
+answers with an empty text body). Errors are {"error": {code, message, reason}}; every other reply is
+JSON too, except the settings text. Prints "listening" once it listens and then its state
 as one JSON line after every change.
 """
 import email.parser
@@ -98,7 +99,7 @@ class Handler(device.Handler):
                 return self.answer(*error(400, "Settings do not match the app", version))
             apps[name] = settings
             show()
-            return self.answer(200, {})
+            return self.answer(200, "", "text/plain")
         return self.answer(*error(405, "Method not allowed", method))
 
     def install(self, body):
@@ -110,7 +111,7 @@ class Handler(device.Handler):
             field = part.get_param("name", header="content-disposition") or ""
             if field.endswith(".fls"):
                 name = field[:-len(".fls")]
-                state["apps"][name] = {"esf.version." + name: "1.0.0"}
+                state["apps"][name] = {"esf.version." + name: "1.0.0", "esf.%s.settings.title" % name: '"Scan to server"'}
                 show()
                 return 200, {"app": {"id": name, "name": name, "state": "running"}}
         return error(400, "No application package", "no .fls part")

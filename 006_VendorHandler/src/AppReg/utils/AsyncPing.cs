@@ -30,7 +30,13 @@ namespace AppReg.utils
 				while (!Result && retries-- > 0)
 				{
 					var task = ping.SendPingAsync(address);
-					task.Wait(ct);
+					try
+					{
+						task.Wait(ct);
+					}
+					catch (System.OperationCanceledException)
+					{
+					}
 					if (ct.IsCancellationRequested)
 						break;
 					var reply = task.Result;

@@ -30,7 +30,7 @@ namespace AppReg.lib.Brother {
         }
 
         public void AddArgument(string argument, List<string> value) {
-            var valueString = string.Join(" ", value.Select(x => "\"" + EscapeValue(x) + "\"")).Trim(new char[] { '"' });
+            var valueString = string.Join("\" \"", value.Select(EscapeValue));
             _arguments.Add(argument, valueString);
         }
 

@@ -183,7 +183,7 @@ namespace AppReg.service.vendor
                     else
                     {
                         // Clear certificate
-                        int certificateIndex = certificates.FindIndex((dynamic x) => x.content_file == deviceCert);
+                        int certificateIndex = certificates.FindIndex((dynamic x) => x != null && x.content_file == deviceCert);
                         if (certificateIndex != -1)
                         {
                             settings.settings.network.certificate.ca_certificate[certificateIndex].content_file = "";

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using Obrefen.EIP.DeviceConfiguration;
 using Obrefen.EIP.Registration;
@@ -30,7 +31,7 @@ namespace AppReg.service.vendor {
                 Description = "elvelix_scan_app"
             };
             try {
-                ServicePointManager.ServerCertificateValidationCallback += (sender, cert, chain, sslPolicyErrors) => { return true; };
+                ServicePointManager.ServerCertificateValidationCallback += (sender, cert, chain, sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None || (sender as HttpWebRequest)?.Address.Authority == new Uri("https://" + data.DeviceAddress).Authority; };
                 var client = CreateRegClient(data);
                 var put = new PutRegistrationRequest {
                     entry = regEntry,
@@ -53,7 +54,7 @@ namespace AppReg.service.vendor {
         public bool RemoveApp(Device device, InstallData data) {
             var name = "elvelix_scan_" + data.Uuid;
             try {
-                ServicePointManager.ServerCertificateValidationCallback += (sender, cert, chain, sslPolicyErrors) => { return true; };
+                ServicePointManager.ServerCertificateValidationCallback += (sender, cert, chain, sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None || (sender as HttpWebRequest)?.Address.Authority == new Uri("https://" + data.DeviceAddress).Authority; };
                 var client = CreateRegClient(data);
                 client.Connect();
                 var existing = client.ListRegistrations()

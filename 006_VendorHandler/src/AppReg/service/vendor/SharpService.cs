@@ -320,6 +320,7 @@ namespace AppReg.service.vendor
             var httpClient = new HttpClient(new HttpClientLoggingHandler(handler, Cookies));
             httpClient.BaseAddress = new Uri($"https://{data.DeviceAddress}/");
 
+            using (httpClient)
             using (HttpResponseMessage response = httpClient.GetAsync("device_cloning_export.html?004000000002128000").Result)
             {
                 if (response.IsSuccessStatusCode)

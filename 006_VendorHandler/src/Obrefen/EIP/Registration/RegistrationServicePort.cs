@@ -412,7 +412,7 @@ namespace Obrefen.EIP.Registration {
             bec.Insert(0, replaceMetoo);
 
             System.ServiceModel.EndpointAddress endpointAddress = new System.ServiceModel.EndpointAddress(sDestination);
-            this.ServiceProxy = new CUIRegistrationPortClient((System.ServiceModel.Channels.Binding)binding, endpointAddress);
+            this.ServiceProxy = new CUIRegistrationPortClient((System.ServiceModel.Channels.Binding)cb, endpointAddress);
             XRXWSEHelper.PasswordDigestBehavior behavior = new XRXWSEHelper.PasswordDigestBehavior(sUser, sPassword);
             this.ServiceProxy.Endpoint.Behaviors.Add(behavior);
 
@@ -656,8 +656,6 @@ namespace Obrefen.EIP.Registration {
                 fs = new System.IO.FileStream(fName, System.IO.FileMode.Open);
                 reg = (Eip_Reg)serializer.Deserialize(fs);
 
-                ret = true;
-
                 Settings = new RegistrationSettings();
                 Settings.RegistrationItem.Name = reg.ApplicationName;
                 Settings.RegistrationItem.Url = reg.Urls.ApplicationUrl;
@@ -667,6 +665,8 @@ namespace Obrefen.EIP.Registration {
                 Settings.RegistrationItem.DescriptionUrl = reg.Urls.DescriptionUrl;
                 Settings.RegistrationItem.ToolsIconUrl = reg.Urls.ToolsIconUrl;
                 Settings.RegistrationItem.Description = reg.Description;
+
+                ret = true;
             }
             catch (Exception e)
             {

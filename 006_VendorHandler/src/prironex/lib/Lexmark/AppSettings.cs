@@ -28,14 +28,14 @@ namespace prironex.lib.Lexmark
             String[] lines = ucf.Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string line in lines)
             {
-                string[] parts = line.Split(' ');
-                // Only lines made of exactly two space-separated parts are kept. A value that
-                // contains a space causes the line to be silently ignored.
+                string[] parts = line.Split(new char[] { ' ' }, 2);
+                // The key ends at the first space; the rest of the line, spaces included, is the
+                // value. A line without a space is skipped.
                 if (parts.Length == 2)
                 {
-                    // Add throws on a duplicate key, whether it repeats within the text or a key
-                    // loaded by an earlier Parse.
-                    Settings.Add(parts[0], parts[1]);
+                    // A key that repeats, within the text or from an earlier Parse, takes the
+                    // last value.
+                    Settings[parts[0]] = parts[1];
                 }
             }
         }

@@ -57,8 +57,9 @@ namespace prironex.lib.Lexmark
         {
             Ip = ip;
             // The base URL is fixed when the object is built, and Ip has a private setter, so the
-            // client always targets this address.
-            client = new RestClient(WebservicesBaseURL);
+            // client always targets this address. The device's own certificate, mostly self-signed,
+            // is accepted on this client only.
+            client = new RestClient(WebservicesBaseURL) { RemoteCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => true };
         }
         /// <summary>
         /// <para>Authenticates with the Lexmark MFP using the provided credentials.</para>
@@ -238,8 +239,8 @@ namespace prironex.lib.Lexmark
 
             var response = client.Execute<ErrorResponse>(request);
             // The reply is read as an ErrorResponse so that an error reported in a 2xx body still
-            // throws.
-            if (response.IsSuccessful && response.Data.error == null)
+            // throws; an empty body gives no Data and counts as success.
+            if (response.IsSuccessful && response.Data?.error == null)
             {
                 return;
             }

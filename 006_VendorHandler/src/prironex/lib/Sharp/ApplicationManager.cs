@@ -390,11 +390,10 @@ namespace prironex.lib.Sharp
             try
             {
                 var displayOrder = GetDisplayOrderElement();
-                // Slots are sorted by name as text here, so order10 comes before order2. The other
-                // methods sort numerically by ExtractOrderNumber.
+                // Slots are sorted by number, as the other methods sort them.
                 var orderElements = displayOrder.Elements()
                     .Where(e => e.Name.LocalName.StartsWith("order"))
-                    .OrderBy(e => e.Name.LocalName)
+                    .OrderBy(e => ExtractOrderNumber(e.Name.LocalName))
                     .ToList();
 
                 // Clear all existing order values

@@ -35,11 +35,6 @@ namespace prironex.service.vendor
                 return false;
             }
 
-            //Remove certificate validation.
-            ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
-                        delegate ( object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors )
-                        { return true; } );
-
             ConnectionService connection = new ConnectionService(device.Address);
             if (!String.IsNullOrEmpty(data.Login) && !String.IsNullOrEmpty(data.Password))
             {
@@ -106,10 +101,6 @@ namespace prironex.service.vendor
 
         public bool RemoveApp(Device device,InstallData data)
         {
-            ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
-                        delegate (object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
-                        { return true; });
-
             ConnectionService connection = new ConnectionService(device.Address);
             if (!String.IsNullOrEmpty(data.Login) && !String.IsNullOrEmpty(data.Password))
             {
