@@ -57,9 +57,8 @@ namespace prironex.lib.Lexmark
         {
             Ip = ip;
             // The base URL is fixed when the object is built, and Ip has a private setter, so the
-            // client always targets this address. The device's own certificate, mostly self-signed,
-            // is accepted on this client only.
-            client = new RestClient(WebservicesBaseURL) { RemoteCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => true };
+            // client always targets this address.
+            client = new RestClient(WebservicesBaseURL);
         }
         /// <summary>
         /// <para>Authenticates with the Lexmark MFP using the provided credentials.</para>

@@ -35,6 +35,11 @@ namespace prironex.service.vendor
                 return false;
             }
 
+            // The device's own certificate, mostly self-signed, is accepted for its address only.
+            ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
+                        delegate ( object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors )
+                        { return sslPolicyErrors == SslPolicyErrors.None || (sender as HttpWebRequest)?.Address.Authority == new Uri("https://" + device.Address).Authority; } );
+
             ConnectionService connection = new ConnectionService(device.Address);
             if (!String.IsNullOrEmpty(data.Login) && !String.IsNullOrEmpty(data.Password))
             {
@@ -101,6 +106,10 @@ namespace prironex.service.vendor
 
         public bool RemoveApp(Device device,InstallData data)
         {
+            ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
+                        delegate (object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+                        { return sslPolicyErrors == SslPolicyErrors.None || (sender as HttpWebRequest)?.Address.Authority == new Uri("https://" + device.Address).Authority; });
+
             ConnectionService connection = new ConnectionService(device.Address);
             if (!String.IsNullOrEmpty(data.Login) && !String.IsNullOrEmpty(data.Password))
             {
