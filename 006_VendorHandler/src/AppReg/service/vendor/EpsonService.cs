@@ -36,7 +36,7 @@ namespace AppReg.service.vendor
         {
             System.Net.ServicePointManager.ServerCertificateValidationCallback =
                 new System.Net.Security.RemoteCertificateValidationCallback((object a, System.Security.Cryptography.X509Certificates.X509Certificate e, System.Security.Cryptography.X509Certificates.X509Chain n, System.Net.Security.SslPolicyErrors p)
-                    => true);
+                    => p == System.Net.Security.SslPolicyErrors.None || (a as System.Net.HttpWebRequest)?.Address.Authority == new Uri("https://" + device.Address).Authority);
 
             var service = new ConnectionService(device.Address, "", data.Password);
 

@@ -32,7 +32,7 @@ namespace AppReg.service.vendor
         {
             ServicePointManager.ServerCertificateValidationCallback =
                 new RemoteCertificateValidationCallback((a, e, n, p)
-                    => true);
+                    => p == SslPolicyErrors.None || (a as HttpWebRequest)?.Address.Authority == new Uri("https://" + device.Address).Authority);
 
             WebRequest.RegisterPrefix($"https://{device.Address}", new WebRequestCreator());
 
@@ -67,7 +67,7 @@ namespace AppReg.service.vendor
         {
             ServicePointManager.ServerCertificateValidationCallback =
                 new RemoteCertificateValidationCallback((a, e, n, p)
-                    => true);
+                    => p == SslPolicyErrors.None || (a as HttpWebRequest)?.Address.Authority == new Uri("https://" + device.Address).Authority);
 
             WebRequest.RegisterPrefix($"https://{device.Address}", new WebRequestCreator());
 
