@@ -34,9 +34,7 @@ namespace AppReg.service.vendor
 
         private bool configure(bool install, Device device, InstallData data)
         {
-            System.Net.ServicePointManager.ServerCertificateValidationCallback =
-                new System.Net.Security.RemoteCertificateValidationCallback((object a, System.Security.Cryptography.X509Certificates.X509Certificate e, System.Security.Cryptography.X509Certificates.X509Chain n, System.Net.Security.SslPolicyErrors p)
-                    => p == System.Net.Security.SslPolicyErrors.None || (a as System.Net.HttpWebRequest)?.Address.Authority == new Uri("https://" + device.Address).Authority);
+            System.Net.ServicePointManager.ServerCertificateValidationCallback = AppReg.utils.DeviceCertificate.Check(device.Address);
 
             var service = new ConnectionService(device.Address, "", data.Password);
 

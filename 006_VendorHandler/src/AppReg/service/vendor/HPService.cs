@@ -30,9 +30,7 @@ namespace AppReg.service.vendor
 
         public bool RegisterApp(Device device, InstallData data)
         {
-            ServicePointManager.ServerCertificateValidationCallback =
-                new RemoteCertificateValidationCallback((a, e, n, p)
-                    => p == SslPolicyErrors.None || (a as HttpWebRequest)?.Address.Authority == new Uri("https://" + device.Address).Authority);
+            ServicePointManager.ServerCertificateValidationCallback = AppReg.utils.DeviceCertificate.Check(device.Address);
 
             WebRequest.RegisterPrefix($"https://{device.Address}", new WebRequestCreator());
 
@@ -65,9 +63,7 @@ namespace AppReg.service.vendor
 
         public bool RemoveApp(Device device, InstallData data)
         {
-            ServicePointManager.ServerCertificateValidationCallback =
-                new RemoteCertificateValidationCallback((a, e, n, p)
-                    => p == SslPolicyErrors.None || (a as HttpWebRequest)?.Address.Authority == new Uri("https://" + device.Address).Authority);
+            ServicePointManager.ServerCertificateValidationCallback = AppReg.utils.DeviceCertificate.Check(device.Address);
 
             WebRequest.RegisterPrefix($"https://{device.Address}", new WebRequestCreator());
 

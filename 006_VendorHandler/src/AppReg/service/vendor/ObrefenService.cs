@@ -31,7 +31,7 @@ namespace AppReg.service.vendor {
                 Description = "elvelix_scan_app"
             };
             try {
-                ServicePointManager.ServerCertificateValidationCallback += (sender, cert, chain, sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None || (sender as HttpWebRequest)?.Address.Authority == new Uri("https://" + data.DeviceAddress).Authority; };
+                ServicePointManager.ServerCertificateValidationCallback += AppReg.utils.DeviceCertificate.Check(data.DeviceAddress);
                 var client = CreateRegClient(data);
                 var put = new PutRegistrationRequest {
                     entry = regEntry,
@@ -54,7 +54,7 @@ namespace AppReg.service.vendor {
         public bool RemoveApp(Device device, InstallData data) {
             var name = "elvelix_scan_" + data.Uuid;
             try {
-                ServicePointManager.ServerCertificateValidationCallback += (sender, cert, chain, sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None || (sender as HttpWebRequest)?.Address.Authority == new Uri("https://" + data.DeviceAddress).Authority; };
+                ServicePointManager.ServerCertificateValidationCallback += AppReg.utils.DeviceCertificate.Check(data.DeviceAddress);
                 var client = CreateRegClient(data);
                 client.Connect();
                 var existing = client.ListRegistrations()

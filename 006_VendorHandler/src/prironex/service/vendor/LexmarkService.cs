@@ -36,9 +36,7 @@ namespace prironex.service.vendor
             }
 
             // The device's own certificate, mostly self-signed, is accepted for its address only.
-            ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
-                        delegate ( object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors )
-                        { return sslPolicyErrors == SslPolicyErrors.None || (sender as HttpWebRequest)?.Address.Authority == new Uri("https://" + device.Address).Authority; } );
+            ServicePointManager.ServerCertificateValidationCallback = AppReg.utils.DeviceCertificate.Check(device.Address);
 
             ConnectionService connection = new ConnectionService(device.Address);
             if (!String.IsNullOrEmpty(data.Login) && !String.IsNullOrEmpty(data.Password))
@@ -106,9 +104,7 @@ namespace prironex.service.vendor
 
         public bool RemoveApp(Device device,InstallData data)
         {
-            ServicePointManager.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(
-                        delegate (object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
-                        { return sslPolicyErrors == SslPolicyErrors.None || (sender as HttpWebRequest)?.Address.Authority == new Uri("https://" + device.Address).Authority; });
+            ServicePointManager.ServerCertificateValidationCallback = AppReg.utils.DeviceCertificate.Check(device.Address);
 
             ConnectionService connection = new ConnectionService(device.Address);
             if (!String.IsNullOrEmpty(data.Login) && !String.IsNullOrEmpty(data.Password))
