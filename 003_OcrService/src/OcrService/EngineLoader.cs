@@ -19,7 +19,6 @@ namespace OcrService
             string licensePath = @"";
             string licensePassword = @"";
 
-            const uint LOAD_WITH_ALTERED_SEARCH_PATH = 0x00000008;
             // The altered search path makes dependent DLLs resolve from the engine's own folder
             // rather than the process folder.
             dllHandle = LoadLibraryEx(enginePath, IntPtr.Zero, LOAD_WITH_ALTERED_SEARCH_PATH);
@@ -32,21 +31,21 @@ namespace OcrService
 
                 // All three exports are checked before any is used, so a partly matching DLL is
                 // rejected up front.
-                IntPtr entryPoint = GetProcAddress(dllHandle, "InitializeEngine");
-                if (entryPoint == IntPtr.Zero)
+                IntPtr initializeEngineAddress = GetProcAddress(dllHandle, "InitializeEngine");
+                if (initializeEngineAddress == IntPtr.Zero)
                     throw new Exception("Can't find InitializeEngine function");
 
-                IntPtr entryPoint2 = GetProcAddress(dllHandle, "DeinitializeEngine");
-                if (entryPoint2 == IntPtr.Zero)
+                IntPtr deinitializeEngineAddress = GetProcAddress(dllHandle, "DeinitializeEngine");
+                if (deinitializeEngineAddress == IntPtr.Zero)
                     throw new Exception("Can't find DeinitializeEngine function");
 
-                IntPtr entryPoint3 = GetProcAddress(dllHandle, "DllCanUnloadNow");
-                if (entryPoint3 == IntPtr.Zero)
+                IntPtr dllCanUnloadNowAddress = GetProcAddress(dllHandle, "DllCanUnloadNow");
+                if (dllCanUnloadNowAddress == IntPtr.Zero)
                     throw new Exception("Can't find DllCanUnloadNow function");
 
-                initializeEngine = (InitializeEngine)Marshal.GetDelegateForFunctionPointer(entryPoint, typeof(InitializeEngine));
-                deinitializeEngine = (DeinitializeEngine)Marshal.GetDelegateForFunctionPointer(entryPoint2, typeof(DeinitializeEngine));
-                dllCanUnloadNow = (DllCanUnloadNow)Marshal.GetDelegateForFunctionPointer(entryPoint3, typeof(DllCanUnloadNow));
+                initializeEngine = (InitializeEngine)Marshal.GetDelegateForFunctionPointer(initializeEngineAddress, typeof(InitializeEngine));
+                deinitializeEngine = (DeinitializeEngine)Marshal.GetDelegateForFunctionPointer(deinitializeEngineAddress, typeof(DeinitializeEngine));
+                dllCanUnloadNow = (DllCanUnloadNow)Marshal.GetDelegateForFunctionPointer(dllCanUnloadNowAddress, typeof(DllCanUnloadNow));
 
                 // The empty data and temp folder strings and the false shared-cores flag are
                 // passed as is; on success the engine's interface pointer is written through the
@@ -97,11 +96,10 @@ namespace OcrService
             GC.WaitForPendingFinalizers();
             GC.Collect();
 
-            // This result is overwritten by the next call, so only the DllCanUnloadNow result is
-            // checked below.
-            int hr = deinitializeEngine();
+            // Only the DllCanUnloadNow result is checked below.
+            deinitializeEngine();
 
-            hr = dllCanUnloadNow();
+            int hr = dllCanUnloadNow();
             // The module is freed only when DllCanUnloadNow returns zero; otherwise it stays
             // loaded and only the handle is forgotten.
             if (hr == 0)
