@@ -34,10 +34,7 @@ namespace MMEDICA
                     throw new Exception("Can't find CheckLicense function");
                 }
                 this.checkLicense = (Marshal.GetDelegateForFunctionPointer(procAddress, typeof(MMedica.CheckLicense)) as MMedica.CheckLicense);
-                int licenseNumber;
-                byte status = this.checkLicense(dbAlias, login, password, modul, out licenseNumber);
-                number = licenseNumber;
-                result = status;
+                result = this.checkLicense(dbAlias, login, password, modul, out number);
             }
             catch (Exception ex)
             {
@@ -186,10 +183,10 @@ namespace MMEDICA
         /// char pointers.
         /// </summary>
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        private delegate byte CheckLicense([MarshalAs(UnmanagedType.LPStr)] string Param1, [MarshalAs(UnmanagedType.LPStr)] string Param2, [MarshalAs(UnmanagedType.LPStr)] string Param3, [MarshalAs(UnmanagedType.LPStr)] string Param4, out int Param5);
+        private delegate byte CheckLicense([MarshalAs(UnmanagedType.LPStr)] string dbAlias, [MarshalAs(UnmanagedType.LPStr)] string login, [MarshalAs(UnmanagedType.LPStr)] string password, [MarshalAs(UnmanagedType.LPStr)] string modul, out int number);
 
         [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        private delegate byte CreateRole(ref MMedica.TServiceData Param1, [MarshalAs(UnmanagedType.LPStr)] out string Param2);
+        private delegate byte CreateRole(ref MMedica.TServiceData serviceData, [MarshalAs(UnmanagedType.LPStr)] out string login);
 
         /// <summary>
         /// With Pack 1 and three string fields, native code receives three consecutive char
