@@ -15,38 +15,37 @@ namespace MMEDICA
             {
                 if (args.Length == 3)
                 {
-                    int exitCode = 255;
+                    int exitCode = (int)ExitCode.UnknownError;
                     using (MMedica mmedica = new MMedica())
                     {
                         string password = args[2];
                         string login;
                         int number;
                         byte status;
-                        if (!(args[0] == "CreateRole"))
+                        if (args[0] != "CreateRole")
                         {
-                            if (!(args[0] == "CheckLicense"))
+                            if (args[0] != "CheckLicense")
                             {
                                 Console.WriteLine("Nie rozpoznano argumentu");
-                                exitCode = 255;
+                                exitCode = (int)ExitCode.UnknownError;
                             }
                             else
                             {
-                                number = 0;
                                 status = mmedica.CLicense(args[1], "XPRESS", password, "18", out number);
                                 // A non-zero native status becomes the exit code unchanged, in the
                                 // range 1 to 255. With status 0, a number above 0 gives 0 and
                                 // anything else gives 11.
                                 if (status != 0)
                                 {
-                                    exitCode = (int)status;
+                                    exitCode = status;
                                 }
                                 else if (number > 0)
                                 {
-                                    exitCode = 0;
+                                    exitCode = (int)ExitCode.Success;
                                 }
                                 else
                                 {
-                                    exitCode = 11;
+                                    exitCode = (int)ExitCode.ExpireLicense;
                                 }
                             }
                         }
@@ -54,7 +53,7 @@ namespace MMEDICA
                         {
                             // The status byte from CreateRole becomes the exit code directly. The
                             // returned login is not used.
-                            exitCode = (int)mmedica.CRole(args[1], "License_168251.xml", password, out login);
+                            exitCode = mmedica.CRole(args[1], "License_168251.xml", password, out login);
                         }
                     }
                     result = exitCode;
@@ -62,13 +61,13 @@ namespace MMEDICA
                 else
                 {
                     Console.WriteLine("Błędny argument");
-                    result = 255;
+                    result = (int)ExitCode.UnknownError;
                 }
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
-                result = 255;
+                result = (int)ExitCode.UnknownError;
             }
             return result;
         }
