@@ -41,12 +41,12 @@ namespace AppReg.service.vendor
             string tag = MeltaVex.Utils.MD5Ex.ComputeMd5String("xpress_scan_" + data.DeviceId);
             string url = string.Format("https://{0}:{1}/{2}/default", data.ServerAddress, data.ServerSecurePort, data.VendorUrl);
 
-            var sss = new OpenPlatform.ServerSettings[2];
-            var aacs = new AccessControl.AccessControlUserSetting[10];
+            var serverSettings = new OpenPlatform.ServerSettings[2];
+            var userSettings = new AccessControl.AccessControlUserSetting[10];
 
             if (install)
             {
-                sss[0] = new OpenPlatform.ServerSettings()
+                serverSettings[0] = new OpenPlatform.ServerSettings()
                 {
                     InitialWebPageURL = url + "/index?id=" + data.DeviceId,
                     RepresentativeWebPageURL = url + "/app-list",
@@ -54,7 +54,7 @@ namespace AppReg.service.vendor
                     NotificationURL = url + "/notify?id=" + data.DeviceId,
                     NotificationTimeout = 10
                 };
-                aacs[0] = new AccessControl.AccessControlUserSetting()
+                userSettings[0] = new AccessControl.AccessControlUserSetting()
                 {
                     UserName = AccessUserName,
                     Password = AccessUserPass,
@@ -63,7 +63,7 @@ namespace AppReg.service.vendor
             }
             else
             {
-                sss[0] = new OpenPlatform.ServerSettings()
+                serverSettings[0] = new OpenPlatform.ServerSettings()
                 {
                     InitialWebPageURL = "",
                     RepresentativeWebPageURL = "",
@@ -71,7 +71,7 @@ namespace AppReg.service.vendor
                     NotificationURL = "",
                     NotificationTimeout = 10
                 };
-                aacs[0] = new AccessControl.AccessControlUserSetting()
+                userSettings[0] = new AccessControl.AccessControlUserSetting()
                 {
                     UserName = "",
                     Password = "",
@@ -84,7 +84,7 @@ namespace AppReg.service.vendor
             {
                 ServerConnection = new OpenPlatform.ServerConnection()
                 {
-                    ServerSettings = sss,
+                    ServerSettings = serverSettings,
 
                     VerifyCertForBrowser = 0, //Wła/Wył: 0 | 1
                     EnableQuotaManagement = 0, //Wła/Wył: 0 | 1
@@ -96,7 +96,7 @@ namespace AppReg.service.vendor
             cd.AccessControlSettings = new AccessControl.AccessControlSettings()
             {
                 AccessControlBasic = 3, //Dostęp:  0 | 1 | 2 | 3
-                AccessControlUserSetting = aacs
+                AccessControlUserSetting = userSettings
             };
 
             cd.Services = new Service.Services()
