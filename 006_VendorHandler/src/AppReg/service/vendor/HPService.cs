@@ -105,8 +105,8 @@ namespace AppReg.service.vendor
 
         private TopLevelButtonRecord GetTopLevelButtonRecord(UIProfile profile, InstallData data)
         {
-            TopLevelButtonRecord b = new TopLevelButtonRecord();
-            b.title = new LocalizedString[1]
+            TopLevelButtonRecord button = new TopLevelButtonRecord();
+            button.title = new LocalizedString[1]
             {
                 new LocalizedString
                 {
@@ -114,22 +114,22 @@ namespace AppReg.service.vendor
                     value = data.AppName
                 }
             };
-            b.description = b.title;
+            button.description = button.title;
 
-            b.browserTarget = new BrowserTarget();
-            b.browserTarget.initialPostQueryFormatString = "UserName=$AUTHUSER_USERNAME$";
+            button.browserTarget = new BrowserTarget();
+            button.browserTarget.initialPostQueryFormatString = "UserName=$AUTHUSER_USERNAME$";
 
-            b.browserTarget.webApplication = new WebResource();
-            b.browserTarget.webApplication.binding = Binding.None;
-            b.browserTarget.webApplication.uri = CreateUrl(data);
+            button.browserTarget.webApplication = new WebResource();
+            button.browserTarget.webApplication.binding = Binding.None;
+            button.browserTarget.webApplication.uri = CreateUrl(data);
 
-            b.id = data.Uuid;
-            b.requestedPosition = 1;
+            button.id = data.Uuid;
+            button.requestedPosition = 1;
 
             var imgPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "logo.png");
-            b.icon = ImageUtil.ResizeImage(imgPath, (int)profile.buttonIconWidth, (int)profile.buttonIconHeight);
+            button.icon = ImageUtil.ResizeImage(imgPath, (int)profile.buttonIconWidth, (int)profile.buttonIconHeight);
 
-            return b;
+            return button;
         }
     }
 }
