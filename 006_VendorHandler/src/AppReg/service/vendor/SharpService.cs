@@ -49,8 +49,8 @@ namespace AppReg.service.vendor
             if (!string.IsNullOrEmpty(data.Certificate) && !PostCert(data))
                 log.Warn("Nie udało się dodać certyfikatu zaufanego");
 
-            var aconfig = GetClone(data);
-            if (aconfig == null)
+            var clone = GetClone(data);
+            if (clone == null)
             {
                 _message = "Nie udało się pobrać konfiguracji urządzenia!";
                 return false;
@@ -58,17 +58,17 @@ namespace AppReg.service.vendor
 
             string appUrl = GetAppUrl(data);
 
-            var am = new ApplicationManager(aconfig);
-            var app = am.LoadApplications();
-            var item = app.Where(x => x.UiAddress.Equals(appUrl, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+            var am = new ApplicationManager(clone);
+            var apps = am.LoadApplications();
+            var item = apps.Where(x => x.UiAddress.Equals(appUrl, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
             if (item != null)
             {
                 am.RemoveApplication(item.Id);
-                app.Remove(item);
+                apps.Remove(item);
             }
 
             int nextId = 1;
-            var ids = new HashSet<int>(app.Select(x => x.Id));
+            var ids = new HashSet<int>(apps.Select(x => x.Id));
             for (; ids.Contains(nextId); nextId++) ;
 
             var imgPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "logo.png");
@@ -91,7 +91,7 @@ namespace AppReg.service.vendor
                 BundleId = am.GetBundleId()
             });
 
-            return PostClone(data, aconfig);
+            return PostClone(data, clone);
         }
 
         public bool RemoveApp(Device device, InstallData data)
@@ -103,8 +103,8 @@ namespace AppReg.service.vendor
                 return false;
             }
 
-            var aconfig = GetClone(data);
-            if (aconfig == null)
+            var clone = GetClone(data);
+            if (clone == null)
             {
                 _message = "Nie udało się pobrać konfiguracji urządzenia!";
                 return false;
@@ -112,9 +112,9 @@ namespace AppReg.service.vendor
 
             string appUrl = GetAppUrl(data);
 
-            var am = new ApplicationManager(aconfig);
-            var mapp = am.LoadApplications();
-            var item = mapp.Where(x => x.UiAddress.Equals(appUrl, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+            var am = new ApplicationManager(clone);
+            var apps = am.LoadApplications();
+            var item = apps.Where(x => x.UiAddress.Equals(appUrl, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
             if (item != null)
             {
                 IRestResponse response = client.Get(new RestRequest("osa_app_std.html"));
