@@ -136,16 +136,16 @@ namespace AppReg.service.vendor
                     foreach (var row in rows.Skip(1))
                     {
                         var last = row.Descendants("td")?.LastOrDefault();
-                        if (last != null && int.TryParse(last.InnerText.Trim(), out int _id) && _id == item.Id)
+                        if (last != null && int.TryParse(last.InnerText.Trim(), out int id) && id == item.Id)
                         {
-                            var el = row.SelectSingleNode(".//input[@name='ggt_table(1,0)']")?.GetAttributeValue("value", null);
-                            if (el != null)
+                            var rowValue = row.SelectSingleNode(".//input[@name='ggt_table(1,0)']")?.GetAttributeValue("value", null);
+                            if (rowValue != null)
                             {
                                 var request = new RestRequest("osa_app_std.html");
                                 request.AddParameter("action", "deletebtn");
                                 if (!string.IsNullOrEmpty(token1)) request.AddParameter("token1", token1);
                                 if (!string.IsNullOrEmpty(token2)) request.AddParameter("token2", token2);
-                                request.AddParameter("ggt_table(1,0)", el);
+                                request.AddParameter("ggt_table(1,0)", rowValue);
 
                                 response = client.Post(request);
                                 if (!response.IsSuccessful)
@@ -370,13 +370,13 @@ namespace AppReg.service.vendor
             {
                 doc.LoadHtml(response.Content);
 
-                var token11 = doc.DocumentNode.SelectSingleNode("//input[@name='token1']")?.GetAttributeValue("value", null);
-                var token12 = doc.DocumentNode.SelectSingleNode("//input[@name='token2']")?.GetAttributeValue("value", null);
+                var rebootToken1 = doc.DocumentNode.SelectSingleNode("//input[@name='token1']")?.GetAttributeValue("value", null);
+                var rebootToken2 = doc.DocumentNode.SelectSingleNode("//input[@name='token2']")?.GetAttributeValue("value", null);
 
                 request = new RestRequest("storagebackup_reboot.html", Method.POST);
                 request.AddParameter("action", "rebootBtn");
-                if (!string.IsNullOrEmpty(token11)) request.AddParameter("token1", token11);
-                if (!string.IsNullOrEmpty(token12)) request.AddParameter("token2", token12);
+                if (!string.IsNullOrEmpty(rebootToken1)) request.AddParameter("token1", rebootToken1);
+                if (!string.IsNullOrEmpty(rebootToken2)) request.AddParameter("token2", rebootToken2);
                 response = client.Execute(request);
 
                 return response.IsSuccessful;
