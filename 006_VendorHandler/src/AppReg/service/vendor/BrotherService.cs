@@ -37,7 +37,7 @@ namespace AppReg.service.vendor
         {
             bool status = false;
             string appId = BrotherService.APP_ID_PREFIX + data.Id;
-            string nullUrl = data.BaseUrl + "/" + data.VendorUrl + "/" + data.ModuleUrl + "/default/index?uuid=" + data.Uuid;
+            string appUrl = data.BaseUrl + "/" + data.VendorUrl + "/" + data.ModuleUrl + "/default/index?uuid=" + data.Uuid;
             string program = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "Tools\\Brother\\SettingCommand");
             // Each run works in its own folder named by the Uuid, so concurrent runs for different
             // Uuids do not share files; the folder is deleted in finally whatever the outcome.
@@ -93,7 +93,7 @@ namespace AppReg.service.vendor
                     if (install)
                     {
                         settings.settings.administrator.solutions.solutions_application_entry.menu[applicationIndex].display_name = data.AppName;
-                        settings.settings.administrator.solutions.solutions_application_entry.menu[applicationIndex].url = nullUrl;
+                        settings.settings.administrator.solutions.solutions_application_entry.menu[applicationIndex].url = appUrl;
                     }
                     else
                     {
@@ -112,7 +112,7 @@ namespace AppReg.service.vendor
                     {
                         settings.settings.administrator.solutions.solutions_application_entry.menu[applicationIndex].application_id = appId;
                         settings.settings.administrator.solutions.solutions_application_entry.menu[applicationIndex].display_name = data.AppName;
-                        settings.settings.administrator.solutions.solutions_application_entry.menu[applicationIndex].url = nullUrl;
+                        settings.settings.administrator.solutions.solutions_application_entry.menu[applicationIndex].url = appUrl;
                         settings.settings.administrator.solutions.solutions_application_entry.menu[applicationIndex].argument = "";
                     }
                     else
