@@ -11,7 +11,7 @@ namespace prironex.utils
     {
         public WebRequest Create(Uri uri)
         {
-            return (HttpWebRequest)WebRequest.CreateDefault(uri);
+            return WebRequest.CreateDefault(uri);
         }
     }
 }
