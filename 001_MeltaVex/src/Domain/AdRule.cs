@@ -55,7 +55,7 @@ namespace MeltaVex.Domain
 		/// </summary>
 		public static IList<AdRule> GetActiveRules(int UserId, int DeviceId)
 		{
-			return (IList<AdRule>)NHelper.GetSession().CreateSQLQuery("select * from getrules(:user, :device)")
+			return NHelper.GetSession().CreateSQLQuery("select * from getrules(:user, :device)")
 				.AddEntity(typeof(AdRule))
 				.SetReadOnly(true)
 					.SetParameter("user", UserId)

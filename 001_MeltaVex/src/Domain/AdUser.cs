@@ -354,7 +354,7 @@ namespace MeltaVex.Domain
             {
                 // An empty ids list expands to an invalid IN clause in most databases, so callers
                 // need to pass at least one id.
-                affected = (int)session.CreateSQLQuery(@"UPDATE ad_user SET active=false WHERE id not in (:ids) and ldap_status = 1 and active = true;")
+                affected = session.CreateSQLQuery(@"UPDATE ad_user SET active=false WHERE id not in (:ids) and ldap_status = 1 and active = true;")
                 .SetParameterList("ids", ids)
                 .ExecuteUpdate();
                 adminAffected = session.CreateSQLQuery(@"UPDATE ad_administrator as ad

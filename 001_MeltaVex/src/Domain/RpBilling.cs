@@ -320,8 +320,8 @@ namespace MeltaVex.Domain
             int[] args = new int[4];
             lock (session)
             {
-                object[] row = ((IQuery)session.CreateSQLQuery("select coalesce(sum(a4bw),0) as \"bw\", coalesce(sum(a4c),0) as \"color\", coalesce(sum(a3bw),0) as \"bwa3\", coalesce(sum(a3c),0) as \"colora3\" " +
-                                                "from rp_billing where type in (1,2,99) and id_device = :deviceId and data > :from and data < :to;")).
+                object[] row = session.CreateSQLQuery("select coalesce(sum(a4bw),0) as \"bw\", coalesce(sum(a4c),0) as \"color\", coalesce(sum(a3bw),0) as \"bwa3\", coalesce(sum(a3c),0) as \"colora3\" " +
+                                                "from rp_billing where type in (1,2,99) and id_device = :deviceId and data > :from and data < :to;").
                                                     SetParameter("deviceId", device.Id).
                                                     SetParameter("from", from).
                                                     SetParameter("to", to).

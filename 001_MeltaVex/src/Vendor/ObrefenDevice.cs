@@ -29,7 +29,7 @@ namespace MeltaVex.Vendor
                 ||((type == DeleteType.LOGOUT) && (optD.Equals("1") || optD.Equals("3")))
                 ||((type == DeleteType.LOGIN) && (optD.Equals("2") || optD.Equals("3")));
 
-            var ipList = AppConfig.GetAppSetting("jobdelete.filter").ToString().Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            var ipList = AppConfig.GetAppSetting("jobdelete.filter").Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             // An empty or blank filter allows every device; otherwise the address must match an
             // entry exactly.
             var isIpCompetent = 
