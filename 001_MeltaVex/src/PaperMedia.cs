@@ -66,7 +66,6 @@ namespace MeltaVex
                     if (Math.Abs(width - pair.Value.Width) < .5 &&
                         Math.Abs(height - pair.Value.Height) < .5)
                     {
-                        var curValue = pair.Value;
                         type = pair.Key;
                         found = true;
                         break;
@@ -97,7 +96,6 @@ namespace MeltaVex
                     if (Math.Abs(width - pair.Value.Width) < 5 &&
                         Math.Abs(height - pair.Value.Height) < 5)
                     {
-                        var curValue = pair.Value;
                         type = pair.Key;
                         found = true;
                         break;

@@ -28,8 +28,7 @@ namespace MeltaVex.Helper
             using (MemoryStream ms = new MemoryStream())
             {
                 ser.WriteObject(ms, opt);
-                string temp = Encoding.UTF8.GetString(ms.ToArray());
-                file.SaveStatus(StatusType.CHANGE_OPT, 0, temp);
+                file.SaveStatus(StatusType.CHANGE_OPT, 0, Encoding.UTF8.GetString(ms.ToArray()));
             }
 
         }

@@ -81,12 +81,10 @@ namespace MeltaVex.Mail
                 string msgsubject = !String.IsNullOrEmpty(subject) ? subject : this.subject;
                 msgsubject += subject2;
 
-                string msgbody = msg;
-
                 using (MailMessage message = new MailMessage()
                 {
                     Subject = msgsubject,
-                    Body = msgbody
+                    Body = msg
                 }
                 )
                 {
