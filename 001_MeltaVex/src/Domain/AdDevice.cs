@@ -56,7 +56,7 @@ namespace MeltaVex.Domain
 
 		public virtual bool CanCheckSupply()
 		{
-			return (Type == 1 || Type == 0 || Type == 5 || Type == 7 || Type == 6) && Active == 1;
+			return (Type == (int)DeviceType.OBREFEN_NETWORK_ACCOUNTING || Type == (int)DeviceType.OTHER || Type == (int)DeviceType.OBREFEN_FIERY || Type == (int)DeviceType.EPSON || Type == (int)DeviceType.HP) && Active == 1;
 		}
 
 		public virtual bool CanCheckDORNENIA()
@@ -71,12 +71,12 @@ namespace MeltaVex.Domain
 		public static System.Linq.Expressions.Expression<System.Func<AdDevice, bool>>
 			GetDORNENIAExpression()
 		{
-			return x => (x.Type == 1 || x.Type == 5) && x.Active == 1;
+			return x => (x.Type == (int)DeviceType.OBREFEN_NETWORK_ACCOUNTING || x.Type == (int)DeviceType.OBREFEN_FIERY) && x.Active == 1;
 		}
 
 		public virtual bool IsOfflineAcct()
 		{
-			return Type == 0 || Type == 3 || Type == 2 || Type == 4;
+			return Type == (int)DeviceType.OTHER || Type == (int)DeviceType.CANON || Type == (int)DeviceType.OBREFEN_NORMAL || Type == (int)DeviceType.SNMP;
 		}
 
 		/// <summary>
@@ -104,12 +104,12 @@ namespace MeltaVex.Domain
 			// Non-short-circuit OR; both sides are plain values so the result matches ||.
 			if (SslSupport == 1 | forceSSL)
 			{
-				port = (Type == 5) ? "8443" : "443";
+				port = (Type == (int)DeviceType.OBREFEN_FIERY) ? "8443" : "443";
 				proto = "s";
 			}
 			else
 			{
-				port = (Type == 5) ? "8080" : "80";
+				port = (Type == (int)DeviceType.OBREFEN_FIERY) ? "8080" : "80";
 			}
 
 			return string.Format(template, proto, IpAddress, port);

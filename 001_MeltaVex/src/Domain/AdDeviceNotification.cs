@@ -76,26 +76,26 @@ namespace MeltaVex.Domain
             int lev = -1;
             int per = 0;
 
-            if(s.Type == 2 && Error == 1) // errors
+            if(s.Type == (int)SupplyParamType.Errors && Error == 1) // errors
             {
                 if(s.Current == 3)
                 {
                     lev = s.Current;
                 }
             }
-            else if ((s.Type == 0 && Supply > 0) || (s.Type == 1 && Tray > 0)) // if it is supply or tray
+            else if ((s.Type == (int)SupplyParamType.Supply && Supply > 0) || (s.Type == (int)SupplyParamType.Tray && Tray > 0)) // if it is supply or tray
             {
                 per = s.GetPercent();
 
                 List<int> levelsList = new List<int> { 0 };
 
-                if (s.Type == 0)
+                if (s.Type == (int)SupplyParamType.Supply)
                 {
                     // SupplyLevel is a comma list such as "10,20". A non-number throws
                     // FormatException.
                     levelsList = SupplyLevel.Split(',').Select(int.Parse).ToList();
                 }
-                else if (s.Type == 1)
+                else if (s.Type == (int)SupplyParamType.Tray)
                 {
                     levelsList = trayToLevels();
                 }
@@ -149,14 +149,14 @@ namespace MeltaVex.Domain
             int lev = -1;
             int per = 0;
             int oldper = 0;
-            if ((s.Type == 0 && Supply > 0) || (s.Type == 1 && Tray > 0)) // if it is supply or tray
+            if ((s.Type == (int)SupplyParamType.Supply && Supply > 0) || (s.Type == (int)SupplyParamType.Tray && Tray > 0)) // if it is supply or tray
             {
                 List<int> levelsList = new List<int> { 0 };
-                if (s.Type == 0)
+                if (s.Type == (int)SupplyParamType.Supply)
                 {
                     levelsList = SupplyLevel.Split(',').Select(int.Parse).ToList();
                 }
-                else if (s.Type == 1)
+                else if (s.Type == (int)SupplyParamType.Tray)
                 {
                     levelsList = trayToLevels();
                 }

@@ -35,7 +35,7 @@ namespace MeltaVex.Domain
             {
                 Type = Type,
                 Link = Link,
-                Status = 2,
+                Status = (short)ERROR_STATUS.ONE_TIME,
                 Details = Details
             });
         }
@@ -47,7 +47,7 @@ namespace MeltaVex.Domain
         public static void CreatePersistentError(short Type, int Link, string Details)
         {
             log.DebugFormat("Create persistent error for type {0} and link {1}, {2}", Type, Link, Details);
-            var list = AdError.TryFindMany(x => x.Type == Type && x.Link == Link && x.Status == 1).ToList();
+            var list = AdError.TryFindMany(x => x.Type == Type && x.Link == Link && x.Status == (short)ERROR_STATUS.ACTIVE).ToList();
 
             if (list.Count == 0)
             {
@@ -55,7 +55,7 @@ namespace MeltaVex.Domain
                 {
                     Type = Type,
                     Link = Link,
-                    Status = 1,
+                    Status = (short)ERROR_STATUS.ACTIVE,
                     Details = Details
                 });
             }
@@ -83,7 +83,7 @@ namespace MeltaVex.Domain
 
         private void Deactivate()
         {
-            this.Status = 0;
+            this.Status = (short)ERROR_STATUS.INACTIVE;
             this.UpdateDate = DateTime.Now;
             this.Save();
         }
@@ -94,7 +94,7 @@ namespace MeltaVex.Domain
         /// </summary>
         public static void Deactivate(short Type, int Link)
         {
-            var list = AdError.TryFindMany(x => x.Type == Type && x.Link == Link && x.Status == 1).ToList();
+            var list = AdError.TryFindMany(x => x.Type == Type && x.Link == Link && x.Status == (short)ERROR_STATUS.ACTIVE).ToList();
 
             if (list.Count > 0)
             {

@@ -122,7 +122,7 @@ namespace MeltaVex.Domain
                     IdDevice = device.Id,
                     IdUser = user.Id,
                     IdDeviceGroup = device.IdDeviceGroup,
-                    Type = 1 // Print
+                    Type = (int)BillingType.Print
                 };
 
                 PaperMedia.MediaSizeType mediaSizeType = PaperMedia.MediaSizeType.DefaultPapersize;
