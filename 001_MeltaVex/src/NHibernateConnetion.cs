@@ -67,13 +67,13 @@ namespace MeltaVex
                 var value = iniFile.IniReadValue(section, key);
                 if (string.IsNullOrEmpty(value))
                     throw new Exception("Error 1 while parsing connection.ini");
-                var value2 = DSCryptography.Decrypt(value);
-                if (string.IsNullOrEmpty(value2))
+                var decrypted = DSCryptography.Decrypt(value);
+                if (string.IsNullOrEmpty(decrypted))
                     throw new Exception("Error 2 while parsing connection.ini");
 
                 // A trailing ';' yields an empty last item, which has no '=' and fails the pair
                 // check, so the decrypted text must not end with a separator.
-                var strPairArr = value2.Split(';');
+                var strPairArr = decrypted.Split(';');
                 // A single pair with no ';' is rejected, so at least two pairs are required.
                 if (strPairArr.Length > 1)
                 {

@@ -17,11 +17,11 @@ namespace MeltaVex.Domain
 			SupplyParam = new HashSet<AdSupplyParam>();
 		}
 
-		public AdSupply(bool n)
+		public AdSupply(bool isNew)
 		{
 			Date = System.DateTime.Now;
 			SupplyParam = new HashSet<AdSupplyParam>();
-			isNew = n;
+			this.isNew = isNew;
 		}
 
 		public virtual int BW { get; set; }
@@ -51,10 +51,10 @@ namespace MeltaVex.Domain
 		{
 			AdSupply supply;
 
-			var d1 = System.DateTime.Today.AddDays(1);
-			var d2 = d1.AddTicks(-1);
+			var tomorrow = System.DateTime.Today.AddDays(1);
+			var endOfToday = tomorrow.AddTicks(-1);
 
-			supply = TryFindMany(x => x.Date > System.DateTime.Today && x.Date < d2 && x.Device == device)
+			supply = TryFindMany(x => x.Date > System.DateTime.Today && x.Date < endOfToday && x.Device == device)
 					  .OrderByDescending(x => x.Id)
 					  .FirstOrDefault();
 

@@ -367,24 +367,24 @@ namespace MeltaVex.Domain
         /// </summary>
         private void getPrintMedia(string mediablock)
         {
-            string[] A = mediablock.Split(new char[] { ',' });
+            string[] fields = mediablock.Split(new char[] { ',' });
 
-            if (A.Length != 7)
+            if (fields.Length != 7)
                 throw new Exception("Invalid media-block: " + mediablock);
 
-            this.MediaTypeValue = A[0];
-            this.MediaColor = A[1];
-            this.MediaSize = recognizeLarge(A[2]);
-            this.SheetsProduced = Convert.ToInt32(A[3]);
-            if (string.IsNullOrEmpty(A[4]))
+            this.MediaTypeValue = fields[0];
+            this.MediaColor = fields[1];
+            this.MediaSize = recognizeLarge(fields[2]);
+            this.SheetsProduced = Convert.ToInt32(fields[3]);
+            if (string.IsNullOrEmpty(fields[4]))
             {
-                this.NumBwImpression = Convert.ToInt32(A[5]);
-                this.NumColorImpression = Convert.ToInt32(A[6]);
+                this.NumBwImpression = Convert.ToInt32(fields[5]);
+                this.NumColorImpression = Convert.ToInt32(fields[6]);
             }
             else
             {
-                this.NumBwImpression = Convert.ToInt32(A[5]);
-                this.NumColorImpression = Convert.ToInt32(A[6]);
+                this.NumBwImpression = Convert.ToInt32(fields[5]);
+                this.NumColorImpression = Convert.ToInt32(fields[6]);
             }
         }
 
@@ -393,28 +393,28 @@ namespace MeltaVex.Domain
         /// </summary>
         private void getScanMedia(string mediablock)
         {
-            string[] A = mediablock.Split(new char[] { ',' });
+            string[] fields = mediablock.Split(new char[] { ',' });
 
-            if (A.Length != 6)
+            if (fields.Length != 6)
                 throw new Exception("Invalid media-block: " + mediablock);
 
-            this.MediaSize = recognizeLarge(A[0]);
-            this.SheetsProduced = Convert.ToInt32(A[1]);
-            this.NumBwImpression = Convert.ToInt32(A[4]);
-            this.NumColorImpression = Convert.ToInt32(A[5]);
+            this.MediaSize = recognizeLarge(fields[0]);
+            this.SheetsProduced = Convert.ToInt32(fields[1]);
+            this.NumBwImpression = Convert.ToInt32(fields[4]);
+            this.NumColorImpression = Convert.ToInt32(fields[5]);
         }
 
         public static int getColor(string mediablock)
         {
             int result = 0;
-            string[] A = mediablock.Split(new char[] { ',' });
+            string[] fields = mediablock.Split(new char[] { ',' });
 
-            if (A.Length != 7)
+            if (fields.Length != 7)
                 throw new Exception("Invalid media-block: " + mediablock);
 
-            if (Convert.ToInt32(A[6]) > 0)
+            if (Convert.ToInt32(fields[6]) > 0)
                 result = (int)JobColor.Color;
-            else if (Convert.ToInt32(A[5]) > 0)
+            else if (Convert.ToInt32(fields[5]) > 0)
                 result = (int)JobColor.Grayscale;
 
             return result;
@@ -422,12 +422,12 @@ namespace MeltaVex.Domain
 
         public static int getSize(string mediablock)
         {
-            string[] A = mediablock.Split(new char[] { ',' });
+            string[] fields = mediablock.Split(new char[] { ',' });
 
-            if (A.Length != 7)
+            if (fields.Length != 7)
                 throw new Exception("Invalid media-block: " + mediablock);
 
-            return (int)recognizeLarge(A[2]);
+            return (int)recognizeLarge(fields[2]);
         }
 
         private static BillingImageSize recognizeLarge(string sizeString)

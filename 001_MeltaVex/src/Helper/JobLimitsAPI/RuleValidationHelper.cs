@@ -280,16 +280,16 @@ namespace MeltaVex.Helper.JobLimitsAPI
         /// </summary>
         public object TransformTuple(object[] tuple, string[] aliases)
         {
-            decimal valInt;
+            decimal valDecimal;
             return new RpPriceList()
             {
-                A4BW = decimal.TryParse((tuple[0] ?? 0).ToString(), out valInt) ? valInt : 0,
-                A4C = decimal.TryParse((tuple[1] ?? 0).ToString(), out valInt) ? valInt : 0,
-                A3BW = decimal.TryParse((tuple[2] ?? 0).ToString(), out valInt) ? valInt : 0,
-                A3C = decimal.TryParse((tuple[3] ?? 0).ToString(), out valInt) ? valInt : 0,
-                PA3 = decimal.TryParse((tuple[4] ?? 0).ToString(), out valInt) ? valInt : 0,
-                PA4 = decimal.TryParse((tuple[5] ?? 0).ToString(), out valInt) ? valInt : 0,
-                scan = decimal.TryParse((tuple[6] ?? 0).ToString(), out valInt) ? valInt : 0
+                A4BW = decimal.TryParse((tuple[0] ?? 0).ToString(), out valDecimal) ? valDecimal : 0,
+                A4C = decimal.TryParse((tuple[1] ?? 0).ToString(), out valDecimal) ? valDecimal : 0,
+                A3BW = decimal.TryParse((tuple[2] ?? 0).ToString(), out valDecimal) ? valDecimal : 0,
+                A3C = decimal.TryParse((tuple[3] ?? 0).ToString(), out valDecimal) ? valDecimal : 0,
+                PA3 = decimal.TryParse((tuple[4] ?? 0).ToString(), out valDecimal) ? valDecimal : 0,
+                PA4 = decimal.TryParse((tuple[5] ?? 0).ToString(), out valDecimal) ? valDecimal : 0,
+                scan = decimal.TryParse((tuple[6] ?? 0).ToString(), out valDecimal) ? valDecimal : 0
             };
         }
 
