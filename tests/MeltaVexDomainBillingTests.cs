@@ -9,7 +9,7 @@ using static Backend.Tests.MeltaVexDomainFilesTests;
 
 namespace Backend.Tests
 {
-    /// <summary>Billing, counters and job limits (issue 15, jobs 3 and 4), on the restored database.</summary>
+    /// <summary>Billing, counters and job limits, on the restored database.</summary>
     [Collection("Database")]
     public class MeltaVexDomainBillingTests
     {

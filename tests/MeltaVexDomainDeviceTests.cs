@@ -10,7 +10,7 @@ using static Backend.Tests.MeltaVexDomainFilesTests;
 
 namespace Backend.Tests
 {
-    /// <summary>Users, authentication, projects, device monitoring and alerts (issue 15, jobs 5 and 6).</summary>
+    /// <summary>Users, authentication, projects, device monitoring and alerts.</summary>
     [Collection("Database")]
     public class MeltaVexDomainDeviceTests
     {

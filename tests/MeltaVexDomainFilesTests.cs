@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>Print-job files and scan jobs (issue 15, jobs 1 and 2), on the restored database.</summary>
+    /// <summary>Print-job files and scan jobs, on the restored database.</summary>
     [Collection("Database")]
     public class MeltaVexDomainFilesTests
     {
