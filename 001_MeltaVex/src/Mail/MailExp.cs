@@ -19,7 +19,7 @@ namespace MeltaVex.Mail
         protected string _username = "";
         protected string _password = "";
         public string subject = "Mail z DocuProfessional";
-        public string subject2 = "";
+        public string subjectSuffix = "";
         protected float _limit = 10;
         protected bool _ssl = true;
         protected string _admin = "";
@@ -78,7 +78,7 @@ namespace MeltaVex.Mail
 
         public void AddToSubject(string v)
         {
-            subject2 = v;
+            subjectSuffix = v;
         }
 
         public void SetSubject(string v)

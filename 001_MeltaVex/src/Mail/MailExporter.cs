@@ -79,7 +79,7 @@ namespace MeltaVex.Mail
                 MailAddress from = SendFromSelf ? new MailAddress(address[0], address[0]) : !string.IsNullOrEmpty(FromAddress) ? new MailAddress(FromAddress, FromAddress) : new MailAddress(_from, _from);
 
                 string msgsubject = !String.IsNullOrEmpty(subject) ? subject : this.subject;
-                msgsubject += subject2;
+                msgsubject += subjectSuffix;
 
                 using (MailMessage message = new MailMessage()
                 {

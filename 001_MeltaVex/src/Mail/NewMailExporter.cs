@@ -80,7 +80,7 @@ namespace MeltaVex.Mail
                 MimeMessage message = new MimeMessage();
 
                 string msgsubject = !string.IsNullOrEmpty(subject) ? subject : this.subject;
-                msgsubject += subject2;
+                msgsubject += subjectSuffix;
                 message.Subject = msgsubject;
 
                 // FromAddress, when set, takes precedence over the configured sender.
